@@ -1,0 +1,9 @@
+namespace MiveZa.DbProducts
+{
+	class PostgreSql
+	{
+		public PostgreSql()
+		{
+		}
+	}
+}

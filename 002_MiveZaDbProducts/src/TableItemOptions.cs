@@ -1,0 +1,12 @@
+namespace MiveZa.DbProducts
+{
+    [System.Flags]
+    public enum TableItemOptions
+    {
+        None = 0,
+        Column = 1,
+        ForeignKey = 2,
+        Index = 3,
+        All = 3,
+    }
+}

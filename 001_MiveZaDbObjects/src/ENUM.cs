@@ -10,7 +10,7 @@ namespace MiveZa.DbObjects
         /// <summary>
         /// Unknown Type.
         /// </summary>
-        Unkown,
+        Unknown,
         /// <summary>
         /// Table Type.
         /// </summary>

@@ -146,7 +146,7 @@ namespace MiveZa.DbProducts
                     var t = new Table();
                     t.Name = dr["TABLE_NAME"].ToString();
                     t.Description = dr["DESCRIPTION"].ToString();
-                    if ((options & TableItemOptions.Columns) != 0)
+                    if ((options & TableItemOptions.Column) != 0)
                     {
                         t.Columns = GetColumns(t.Name);
                     }

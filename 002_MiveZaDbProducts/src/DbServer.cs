@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using MiveZa.Common;
 using MiveZa.Data;
 using MiveZa.DbObjects;
 using MiveZa.Xml;
@@ -423,7 +422,7 @@ namespace MiveZa.DbProducts
         /// <param name="objectType"></param>
         public void DropObject(string objectName, DbObjectType objectType)
         {
-            if (objectType == DbObjectType.None)
+            if (objectType == DbObjectType.Unknown)
             {
                 throw new ArgumentException("invalid object type");
             }
@@ -457,16 +456,16 @@ namespace MiveZa.DbProducts
                     // Windows authentication ignores userId and password.
                     if (windowsAuthentication)
                     {
-                        return new MsSql(server, true);
+                        return new MsSql(server, true, null);
                     }
-                    return new MsSql(server, userId, password);
+                    return new MsSql(server, userId, password, null);
 
                 // Oracle and SQL Server with credentials take no port; only MySQL uses it.
                 case Constants.OracleProviderName:
                     return new Oracle(server, userId, password);
 
                 case Constants.MySqlProviderName:
-                    return new MySql(server, port, userId, password);
+                    return new MySql(server, port, userId, password, null);
 
                 case Constants.OleDbProviderName:
                     // For OLE DB, the server field holds the file path and must end in .mdb,

@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using System.Text;
 using MiveZa.Data;
 using MiveZa.DbObjects;
+using Constraint = MiveZa.DbObjects.Constraint;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
 
@@ -371,7 +372,7 @@ order by  name,ORDINAL_POSITION";
                         Description = dr[1].ToString()
                     };
 
-                    if ((options & TableItemOptions.GetColumns) != 0)
+                    if ((options & TableItemOptions.Column) != 0)
                     { 
                         // The column rows are picked out of the same DataTable by name, so no
                         // second query is sent per table.

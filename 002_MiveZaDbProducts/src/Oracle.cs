@@ -132,7 +132,7 @@ namespace MiveZa.DbProducts
                     var t = new Table();
                     t.Name = reader[0].ToString();
                     // Column loading is optional, since it costs one query per table.
-                    if ((options & TableItemOptions.Columns) != 0)
+                    if ((options & TableItemOptions.Column) != 0)
                     {
                         t.Columns = GetColumns(t.Name);
                     }

@@ -10,7 +10,7 @@ namespace MiveZa.DbProducts
     using MiveZa.IO;
     using MiveZa.Xml;
 
-    using Utility;
+    using static Utility;
 
     public static class ScriptHelper
     {

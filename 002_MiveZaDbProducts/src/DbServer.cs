@@ -325,9 +325,17 @@ namespace MiveZa.DbProducts
             return string.Empty;
         }
 
+        /// <summary>
+        /// A select gives its result tables; any other statement gives the rows it affected.
+        /// </summary>
         public virtual DataSet Query(string queryText, out List<int> rowCount)
         {
-            rowCount = null;
+            rowCount = new List<int>();
+            if (ScriptHelper.IsSelect(queryText))
+            {
+                return dbHelper.ExecuteDataSet(queryText);
+            }
+            rowCount.Add(dbHelper.ExecuteNonQuery(queryText));
             return null;
         }
 

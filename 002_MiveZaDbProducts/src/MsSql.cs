@@ -288,6 +288,7 @@ order by  name,ORDINAL_POSITION";
                 // The comparison ignores case, and asking for the current database keeps the
                 // existing helper.
                 if (String.Compare(currentDb, db, true) == 0) return;
+                currentDb = db;
 
                 //don't use connection.changedatabase
                 //because it doesn't work when the database set at connectionstring is more than one

@@ -333,10 +333,13 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             foreach (string para in paras)
             {
                 var items = para.Trim().Split(' ');
+                // A parameter written without a direction is an IN parameter.
+                if (!Regex.IsMatch(items[0], "^(in|out|inout)$", RegexOptions.IgnoreCase)) items = ("in " + para.Trim()).Split(' ');
                 var p = new SpParameter();
                 p.Name = items[1];
-                p.Direction = items[0] == "in" ? System.Data.ParameterDirection.Input :
-                    items[0] == "out" ? System.Data.ParameterDirection.Output : System.Data.ParameterDirection.ReturnValue;
+                var direction = items[0].ToLower();
+                p.Direction = direction == "in" ? System.Data.ParameterDirection.Input :
+                    direction == "out" ? System.Data.ParameterDirection.Output : System.Data.ParameterDirection.InputOutput;
                 p.DataType = items[2];
                 parameters.Add(p);
             }
@@ -354,6 +357,10 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
              
             var strPara = System.Text.Encoding.UTF8.GetString(bytes);
             var strparas=strPara.Trim().Replace("\r","").Replace("\n","");
+            if (strparas.Length == 0)
+            {
+                return parameters;
+            }
             var paras = strparas.Split(',');
             foreach (string para in paras)
             {
@@ -382,7 +389,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
                     var function = new ProgramScript();
                     function.Name = dr[0].ToString();
                     function.Parameters = resolveUdfParameterArray((byte[])dr[1]);
-                    function.ReturnType = dr[2].ToString();
+                    function.ReturnType = System.Text.Encoding.UTF8.GetString((byte[])dr[2]);
                    
                     functions.Add(function);
                 }
@@ -441,6 +448,19 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             server.BuildDbHelper();
             return server;
         }
+        /// <summary>
+        /// Writes the table's comment.
+        /// </summary>
+        public override void UpdateTableDescription(string table, string description)
+        {
+            using (var conn = DbConn)
+            {
+                var cmd = conn.CreateCommand();
+                cmd.CommandText = string.Format("ALTER TABLE `{0}` COMMENT = @description", table.Replace("`", "``"));
+                cmd.Parameters.AddWithValue("@description", description);
+                cmd.ExecuteNonQuery();
+            }
+        }
         #endregion
 
         /// <summary>
@@ -468,7 +488,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             {
                 if (dr.Read())
                 {
-                   script= System.Text.Encoding.UTF8.GetString((byte[])dr[1]);
+                   script= dr[1].ToString();
                 }
             }
             return script;
@@ -481,7 +501,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             {
                 if (dr.Read())
                 {
-                    script = System.Text.Encoding.UTF8.GetString((byte[])dr[2]);
+                    script = dr[2].ToString();
                 }
             }
             return script;

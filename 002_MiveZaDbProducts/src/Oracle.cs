@@ -114,6 +114,17 @@ namespace MiveZa.DbProducts
         #region 实现父类方法
 
         /// <summary>
+        /// A server read back from the registry file has no helper until its schema is chosen.
+        /// </summary>
+        public override void ChangeDB(string db)
+        {
+            if (dbHelper == null)
+            {
+                BuildDbHelper();
+            }
+        }
+
+        /// <summary>
         /// 取表信息
         /// </summary>
         /// <param name="options"></param>
@@ -182,9 +193,8 @@ A.Table_Name='{0}' ";
                     }
                     col.DefaultValue = dr["Data_default"].ToString();
                     col.IsPrimaryKey = IsColumnAKey(col.Name, keys);
-                    // NULLABLE holds 'Y' or 'N'; Convert.ToBoolean on these strings throws a
-                    // FormatException.
-                    col.Nullable = Convert.ToBoolean(dr["NULLABLE"]);
+                    // NULLABLE holds 'Y' or 'N'.
+                    col.Nullable = dr["NULLABLE"].ToString() == "Y";
                     col.Length = Convert.ToInt32(dr["data_length"]);
                     col.Description = dr["comments"].ToString();
                     list.Add(col);

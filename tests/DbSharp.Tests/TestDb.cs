@@ -24,10 +24,11 @@ namespace DbSharp.Tests
 
         public string ConnectionString => ServerConnectionString + "database=" + Name + ";";
 
-        /// <summary>A MySql server class made as the program makes it, switched to this database.</summary>
+        /// <summary>A MySql server class made from fields as the program makes it, switched to this database.</summary>
         public DbServer NewServer()
         {
-            var server = DbServerFactory.CreateInstance(Constants.MySqlProviderName, ServerConnectionString);
+            var fields = new MySqlConnectionStringBuilder(ServerConnectionString);
+            var server = DbServerFactory.CreateInstance(Constants.MySqlProviderName, fields.Server, (int)fields.Port, false, fields.UserID, fields.Password);
             server.ChangeDB(Name);
             return server;
         }

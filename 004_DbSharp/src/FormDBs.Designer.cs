@@ -311,6 +311,7 @@ namespace DbSharp
             // 
             this.menuRefreshTable.Name = "menuRefreshTable";
             resources.ApplyResources(this.menuRefreshTable, "menuRefreshTable");
+            this.menuRefreshTable.Click += new System.EventHandler(this.menuRefreshObject_Click);
             // 
             // contextMenuDb
             // 
@@ -385,6 +386,7 @@ namespace DbSharp
             // 
             this.refreshToolStripMenuItem.Name = "refreshToolStripMenuItem";
             resources.ApplyResources(this.refreshToolStripMenuItem, "refreshToolStripMenuItem");
+            this.refreshToolStripMenuItem.Click += new System.EventHandler(this.menuRefreshObject_Click);
             // 
             // contextMenuDir
             // 

@@ -7,8 +7,6 @@ using System.Data.Common;
 using System.Text;
 
 using MiveZa.IO;
-using MiveZa.Common;
-using MiveZa.Common.Xml;
 using MiveZa.Data;
 using MiveZa.DbObjects;
 using MiveZa.DbProducts;
@@ -17,7 +15,6 @@ using MiveZa.WinForm.Dialogs;
 using DbSharp.Dialogs;
 using DbSharp.Controls;
 using DbSharp.Properties;
-using MiveZa.Windows.Ado;
 
 using DbObjecType = MiveZa.DbObjects.DbObjectType;
 using System.ComponentModel;
@@ -75,7 +72,7 @@ namespace DbSharp
         {
             // This only fills the field. Tree controls must not be touched from this worker
             // thread.
-            servers = Repository.LoadDbList(Common.DbRegDir);
+            servers = Repository.LoadDbList(Common.DbRegDir) ?? new List<DbServer>();
         }
 
         public void BindContextMenu()
@@ -138,6 +135,7 @@ namespace DbSharp
             dlg.RepostoryFile = Common.DbRegDir;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
+                servers.Add(dlg.DbServer);
                 dbTree1.AddServer(dlg.DbServer);
                 // The new server is appended as the root's last child, so LastNode is the node
                 // just added.
@@ -350,7 +348,7 @@ namespace DbSharp
                     DropObject(dbTree1.SelectedNode.Text, DbObjecType.View);
                     break;
                 case "Procedures":
-                    DropObject(dbTree1.SelectedNode.Text, DbObjecType.ProgramScript);
+                    DropObject(dbTree1.SelectedNode.Text, DbObjecType.Procedure);
                     break;
                 case "Functions":
                     DropObject(dbTree1.SelectedNode.Text, DbObjecType.Function);
@@ -402,7 +400,7 @@ namespace DbSharp
         {
             DbObjecType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode);
             string statement = ScriptHelper.GenerateNewObjectStatement(currentConnection, type,
-                type == DbObjecType.ProgramScript || type == DbObjecType.Function ? AppSettings.Author : null);
+                type == DbObjecType.Procedure || type == DbObjecType.Function ? AppSettings.Author : null);
             NewQuery(statement);
         }
 
@@ -411,7 +409,7 @@ namespace DbSharp
             // The selected node is an object, so its type comes from the parent folder.
             DbObjecType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
             string statement = ScriptHelper.GenerateNewObjectStatement(currentConnection, type,
-                type == DbObjecType.ProgramScript || type == DbObjecType.Function ? AppSettings.Author : null);
+                type == DbObjecType.Procedure || type == DbObjecType.Function ? AppSettings.Author : null);
             NewQuery(statement);
         }
 
@@ -419,6 +417,15 @@ namespace DbSharp
         {
             dbTree1.SelectedNode.Nodes.Clear();
             BindDbOjects(dbTree1.SelectedNode);
+        }
+
+        /// <summary>
+        /// Reloads the folder the selected object stands in.
+        /// </summary>
+        private void menuRefreshObject_Click(object sender, EventArgs e)
+        {
+            dbTree1.SelectedNode = dbTree1.SelectedNode.Parent;
+            menuRefreshDir_Click(sender, e);
         }
 
 

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using MiveZa.CodeIntellisense;
 using MiveZa.IO;
-using MiveZa.DbHelper;
 using MiveZa.DbObjects;
 using MiveZa.DbProducts;
 using MiveZa.WinForm.Editor;

@@ -468,7 +468,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             {
                 if (dr.Read())
                 {
-                   script= System.Text.Encoding.UTF8.GetString((byte[])dr[1]);
+                   script= dr[1].ToString();
                 }
             }
             return script;
@@ -481,7 +481,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             {
                 if (dr.Read())
                 {
-                    script = System.Text.Encoding.UTF8.GetString((byte[])dr[2]);
+                    script = dr[2].ToString();
                 }
             }
             return script;

@@ -151,7 +151,7 @@ namespace MiveZa.DbProducts
 
             // The template path depends on the server's runtime type name and the enum member
             // name, for example SqlTemplates\MsSql\ScriptView.xslt, resolved relative to the
-            // process directory.
+            // program's base directory.
             string template = string.Format(@"SqlTemplates\{0}\Script{1}.xslt", server.GetType().Name, Enum.GetName(typeof(DbObjectType), objectType));
             return GenerateStatementByGenerator(template, po);
         }
@@ -206,10 +206,10 @@ namespace MiveZa.DbProducts
         {
             if (string.IsNullOrEmpty(appDir))
             {
-                // The path is cached on first use and taken from the main module of the process,
-                // which can differ from AppDomain.BaseDirectory, the base used by the other
-                // template and keyword lookups.
-                appDir = System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
+                // The path is cached on first use and taken from AppDomain.BaseDirectory, the base
+                // used by the other template and keyword lookups, not from the process's main
+                // module, which under Mono is the runtime itself.
+                appDir = AppDomain.CurrentDomain.BaseDirectory;
             }
 
             return appDir;

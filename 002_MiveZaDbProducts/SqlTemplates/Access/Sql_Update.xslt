@@ -1,0 +1,8 @@
+<?xml version="1.0" encoding="utf-8"?>
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:output method="text"/>
+  <xsl:template match="/Table">UPDATE [<xsl:value-of select="Name"/>] SET <xsl:for-each select="Columns/Column[IsPrimaryKey='false' and AutoIncrement='false']">[<xsl:value-of select="Name"/>] = @<xsl:value-of select="Name"/><xsl:if test="position()!=last()">, </xsl:if></xsl:for-each>
+    <xsl:for-each select="Columns/Column[IsPrimaryKey='true']">
+      <xsl:choose><xsl:when test="position()=1">&#10;WHERE </xsl:when><xsl:otherwise> AND </xsl:otherwise></xsl:choose>[<xsl:value-of select="Name"/>] = @<xsl:value-of select="Name"/></xsl:for-each>;
+</xsl:template>
+</xsl:stylesheet>

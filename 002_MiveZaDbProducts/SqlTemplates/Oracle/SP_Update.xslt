@@ -1,0 +1,12 @@
+<?xml version="1.0" encoding="utf-8"?>
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:output method="text"/>
+  <xsl:template match="/Table">CREATE OR REPLACE PROCEDURE <xsl:value-of select="Name"/>_Update(<xsl:for-each select="Columns/Column">p_<xsl:value-of select="Name"/> IN <xsl:value-of select="DataType"/><xsl:if test="position()!=last()">, </xsl:if></xsl:for-each>)
+AS
+BEGIN
+    UPDATE <xsl:value-of select="Name"/> SET <xsl:for-each select="Columns/Column[IsPrimaryKey='false']"><xsl:value-of select="Name"/> = p_<xsl:value-of select="Name"/><xsl:if test="position()!=last()">, </xsl:if></xsl:for-each>
+    <xsl:for-each select="Columns/Column[IsPrimaryKey='true']">
+      <xsl:choose><xsl:when test="position()=1">&#10;    WHERE </xsl:when><xsl:otherwise> AND </xsl:otherwise></xsl:choose><xsl:value-of select="Name"/> = p_<xsl:value-of select="Name"/></xsl:for-each>;
+END;
+</xsl:template>
+</xsl:stylesheet>

@@ -2,6 +2,5 @@
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
   <xsl:output method="text"/>
   <xsl:template match="/ProgramScript"><xsl:value-of select="Script"/>
-GO
 </xsl:template>
 </xsl:stylesheet>

@@ -89,13 +89,13 @@ namespace DbSharp.Dialogs
         /// </summary>
         private void TypeChanged()
         {
-            var type = ServerType;
-            numPort.Value = type == typeof(MySql) ? Constants.MY_SQL_PORT : 0;
-            numPort.Enabled = type == typeof(MySql);
-            chkWindows.Enabled = type == typeof(MsSql);
+            var provider = DbTypes.GetProviderName(ServerType);
+            numPort.Enabled = provider == Constants.MySqlProviderName;
+            numPort.Value = numPort.Enabled ? Constants.MY_SQL_PORT : 0;
+            chkWindows.Enabled = provider == Constants.MsSqlProviderName;
             chkWindows.Checked &= chkWindows.Enabled;
-            txtUser.Enabled = type != typeof(Access) && !chkWindows.Checked;
-            btnBrowse.Visible = type == typeof(Access);
+            btnBrowse.Visible = provider == Constants.OleDbProviderName;
+            txtUser.Enabled = !btnBrowse.Visible && !chkWindows.Checked;
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)

@@ -650,7 +650,7 @@ namespace MiveZa.CodeIntellisense
       // found.
       if (Regex.IsMatch(sql, RegexColumn, RegexOptions.IgnoreCase | RegexOptions.RightToLeft))
       {
-        string[] tables = GetTableNames(sql);
+        string[] tables = GetTableNames(editor.Text);
         if (tables != null && tables.Length > 0)
         {
           return promptData.GetColumnItems(tables);

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DbSharp.Dialogs.SettingItems;
 using DbSharp.Properties;
@@ -159,6 +160,8 @@ namespace DbSharp
             }
             window.FormClosed += delegate
             {
+                // The window leaves its page first, so focus moves to the tabs while the page is still there.
+                page.Controls.Remove(window);
                 tabs.TabPages.Remove(page);
                 page.Dispose();
                 UpdateCommands();
@@ -196,11 +199,10 @@ namespace DbSharp
         {
             base.OnFormClosing(e);
             // Each tab's window may ask to save; one that stays open keeps the program open.
-            foreach (TabPage page in tabs.TabPages)
+            foreach (TabPage page in tabs.TabPages.Cast<TabPage>().ToList())
             {
-                var window = (Form)page.Tag;
-                window.Close();
-                if (!window.IsDisposed)
+                ((Form)page.Tag).Close();
+                if (tabs.TabPages.Contains(page))
                 {
                     e.Cancel = true;
                     return;
@@ -246,6 +248,8 @@ namespace DbSharp
                 dialog.CancelButton = cancel;
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
+                    // The folder reaches the setting when its box is validated.
+                    dialog.ValidateChildren();
                     Settings.Default.Save();
                 }
                 else

@@ -16,6 +16,7 @@ namespace DbSharp.Tests.Program
     /// <summary>
     /// The program's jobs, done through its own windows as MainForm joins them.
     /// </summary>
+    [Collection("X keyboard")]
     public class ProgramTests : IClassFixture<ProgramFixture>
     {
         private readonly ProgramFixture app;
@@ -25,12 +26,7 @@ namespace DbSharp.Tests.Program
             this.app = app;
         }
 
-        private static void ClickMenu(string text)
-        {
-            IEnumerable<ToolStripItem> All(ToolStripItemCollection items) =>
-                items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripMenuItem m ? All(m.DropDownItems) : new ToolStripItem[0]));
-            All(MainForm.Instance.MainMenuStrip.Items).Single(i => i.Text == text).PerformClick();
-        }
+        private static void ClickMenu(string text) => Ui.Click(MainForm.Instance.MainMenuStrip, text);
 
         private static T ActiveTab<T>() where T : Form => (T)MainForm.Instance.ActiveWindow;
 
@@ -46,6 +42,18 @@ namespace DbSharp.Tests.Program
 
         private static Control Result(FormQuery query) => Ui.Find<TabControl>(query, "tabControl1").TabPages[0].Controls[0];
 
+        private static Control RunQueryResult(FormQuery query) => Result(RunQuery(query));
+
+        private static object SqlDir()
+        {
+            var settings = typeof(MainForm).Assembly.GetType("DbSharp.Properties.Settings");
+            return settings.GetProperty("SqlDir").GetValue(settings.GetProperty("Default").GetValue(null));
+        }
+
+        private static DbDataGrid Grid(Form form) => form.Controls.OfType<DbDataGrid>().Single();
+
+        private static CodeEditor Editor(FormQuery query) => Ui.Find<CodeEditor>(query, "codeEditor1");
+
         [Fact]
         public void RegisteredServerShowsItsDatabasesAndIsKeptForTheNextStart()
         {
@@ -54,7 +62,7 @@ namespace DbSharp.Tests.Program
                 Assert.Equal(0, app.StartServers);
                 var server = app.Register();
                 Assert.Contains(server.Nodes.Cast<TreeNode>(), n => n.Text == app.Db.Name);
-                Assert.Same(contextMenuOf(server), server.ContextMenuStrip);
+                Assert.NotNull(server.ContextMenuStrip);
 
                 // A second start of the panel reads the registry file.
                 var restarted = new FormDBs();
@@ -68,8 +76,6 @@ namespace DbSharp.Tests.Program
                     Assert.Equal(server.Text, tree.Nodes[0].LastNode.Text);
                 }
             });
-
-            ContextMenuStrip contextMenuOf(TreeNode node) => app.Servers.FirstNode.ContextMenuStrip;
         }
 
         [Fact]
@@ -140,7 +146,7 @@ namespace DbSharp.Tests.Program
                 Assert.Equal("Order_view", db.Nodes[1].Nodes[0].Text);
                 Assert.Equal("c,new_id,return int", string.Join(",", db.Nodes[2].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text)));
                 Assert.Equal("return int(11)", db.Nodes[3].Nodes[0].Nodes[0].Text);
-                Assert.Same(db.ContextMenuStrip, db.ContextMenuStrip);
+                Assert.NotNull(db.ContextMenuStrip);
                 Assert.NotNull(db.Nodes[0].Nodes[0].ContextMenuStrip);
             });
         }
@@ -201,7 +207,141 @@ namespace DbSharp.Tests.Program
 
                 var orders = app.Select(db, "Tables", "Orders");
                 ClickNodeMenu(orders, "menuScheme");
-                Assert.Equal(2, Ui.Find<DbDataGrid>(ActiveTab<FormTableSchema>(), "").DataTable.Rows.Count);
+                Assert.Equal(2, Grid(ActiveTab<FormTableSchema>()).DataTable.Rows.Count);
+                ClickNodeMenu(orders, "menuRecords");
+                Assert.Equal("ann", Grid(ActiveTab<FormRecords>()).DataTable.Rows[0]["customer"]);
+
+                ClickNodeMenu(orders, "menuSqlInsert");
+                Assert.Contains("INSERT INTO `Orders`", Editor(ActiveTab<FormQuery>()).Text);
+                ClickNodeMenu(orders, "menuCreateTable");
+                Assert.Contains("COMMENT = 'the orders'", Editor(ActiveTab<FormQuery>()).Text);
+
+                Ui.OnDialog<DataAsInsertWizard>(dialog =>
+                {
+                    Ui.Find<TextBox>(dialog, "txtCondition").Text = "customer = 'bob'";
+                    Ui.Find<Button>(dialog, "btnOK").PerformClick();
+                });
+                ClickNodeMenu(orders, "menuExportDataScript");
+                Assert.Equal("INSERT INTO Orders(id,customer) \r\nVALUES(2, 'bob');", Editor(ActiveTab<FormQuery>()).Text.Trim());
+
+                var file = Path.GetTempFileName();
+                Ui.OnDialog<SchemaExportWizard>(dialog =>
+                {
+                    Ui.Find<TextBox>(dialog, "txtFile").Text = file;
+                    Ui.Find<Button>(dialog, "btnOK").PerformClick();
+                });
+                ClickNodeMenu(db, "menuExportSchema");
+                var html = File.ReadAllText(file);
+                File.Delete(file);
+                Assert.Contains("<h2>Orders</h2><p>the orders</p>", html);
+                Assert.Contains("<td>who ordered</td>", html);
+            });
+        }
+
+        [Fact]
+        public void ViewAndProgramMenusOpenScriptAndModifyThem()
+        {
+            Ui.Run(() =>
+            {
+                var db = app.SelectDb(app.Register());
+                var view = app.Select(db, "Views", "Order_view");
+                ClickNodeMenu(view, "menuOpenView");
+                var opened = RunQueryResult(ActiveTab<FormQuery>());
+                Assert.Equal(2, ((DbDataGrid)opened).DataTable.Rows.Count);
+
+                ClickNodeMenu(view, "menuScript");
+                Assert.Contains("VIEW `order_view` AS select", Editor(ActiveTab<FormQuery>()).Text);
+                var procedure = app.Select(db, "Procedures", "Add_order");
+                ClickNodeMenu(procedure, "menuModifySp");
+                Assert.StartsWith("ALTER", Editor(ActiveTab<FormQuery>()).Text);
+                ClickNodeMenu(procedure, "menuNewScript");
+                Assert.Contains(AppSettings.Author, Editor(ActiveTab<FormQuery>()).Text);
+
+                app.Db.Run("CREATE TABLE later(id INT)");
+                ClickNodeMenu(app.Select(db, "Tables", "Orders"), "menuRefreshTable");
+                Ui.Pump(() => db.Nodes[0].Nodes.Count == 3 && !app.Tree.IsOnLoading(db.Nodes[0]));
+                app.Db.Run("DROP TABLE later");
+            });
+        }
+
+        [Fact]
+        public void QueryTabShowsRowsRowsAffectedAndErrors()
+        {
+            Ui.Run(() =>
+            {
+                app.SelectDb(app.Register());
+                ClickMenu("&New query");
+                var query = ActiveTab<FormQuery>();
+                Editor(query).Text = "SELECT id, customer FROM orders ORDER BY id";
+                Assert.Equal("orders", Ui.Find<TabControl>(RunQuery(query), "tabControl1").TabPages[0].Text);
+                Assert.Equal(2, ((DbDataGrid)Result(query)).DataTable.Rows.Count);
+
+                Editor(query).Text = "UPDATE orders SET customer = 'ann' WHERE id = 1";
+                Assert.Equal("1 rows affected.", Result(RunQuery(query)).Text.Trim());
+
+                Editor(query).Text = "SELEKT 1";
+                var error = Result(RunQuery(query));
+                Assert.Contains("SQL syntax", error.Text);
+                Assert.Equal(System.Drawing.Color.Red, error.ForeColor);
+            });
+        }
+
+        [Fact]
+        public void QueryTabSavesOpensAndEditsItsLines()
+        {
+            Ui.Run(() =>
+            {
+                app.SelectDb(app.Register());
+                ClickMenu("&New query");
+                var query = ActiveTab<FormQuery>();
+                var editor = Editor(query);
+                editor.Text = "a\r\nb\r\n";
+                editor.TextArea.Select(0, editor.Text.Length);
+                ClickMenu("&Comment");
+                Assert.Equal("--a\r\n--b\r\n", editor.Text);
+                ClickMenu("&Uncomment");
+                ClickMenu("&Indent");
+                Assert.Equal("\ta\r\n\tb\r\n", editor.Text);
+                ClickMenu("&Outdent");
+                ClickMenu("Format &IN");
+                Assert.Equal(" (\r\n 'a',\r\n'b' \r\n)\r\n", editor.Text);
+
+                var file = Path.GetTempFileName();
+                query.FileName = file;
+                Assert.True(query.Modified);
+                ClickMenu("&Save");
+                Assert.False(query.Modified);
+                Assert.Equal(editor.Text, File.ReadAllText(file));
+                ClickMenu("&Close tab");
+                Assert.True(query.IsDisposed);
+
+                FormDBs.Instance.OpenQuery(file);
+                File.Delete(file);
+                Assert.Equal(" (\r\n 'a',\r\n'b' \r\n)\r\n", Editor(ActiveTab<FormQuery>()).Text);
+                Assert.EndsWith(Path.GetFileName(file), ActiveTab<FormQuery>().Text);
+            });
+        }
+
+        [Fact]
+        public void OptionsKeepTheSqlFolderOnOkOnly()
+        {
+            Ui.Run(() =>
+            {
+                var dir = Path.GetTempPath();
+                Ui.OnDialog<Form>(dialog =>
+                {
+                    Ui.Find<TextBox>(dialog, "txtPath").Text = dir;
+                    dialog.DialogResult = DialogResult.OK;
+                }, f => f.Text == "Options");
+                ClickMenu("&Options...");
+                Assert.Equal(dir, SqlDir());
+                Ui.OnDialog<Form>(dialog =>
+                {
+                    Ui.Find<TextBox>(dialog, "txtPath").Text = "elsewhere";
+                    dialog.DialogResult = DialogResult.Cancel;
+                }, f => f.Text == "Options");
+                ClickMenu("&Options...");
+                Assert.Equal(dir, SqlDir());
             });
         }
     }

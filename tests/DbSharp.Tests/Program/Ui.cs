@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.ExceptionServices;
@@ -52,6 +53,7 @@ namespace DbSharp.Tests.Program
                 if (watch.ElapsedMilliseconds > timeoutMs)
                     throw new TimeoutException();
                 Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
                 Thread.Sleep(5);
             }
         }
@@ -88,9 +90,14 @@ namespace DbSharp.Tests.Program
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        public static void Click(ToolStrip menu, string name)
+        /// <summary>Clicks the item of a menu or tool bar, at any depth, whose name or text is given, once it is enabled.</summary>
+        public static void Click(ToolStrip menu, string nameOrText)
         {
-            menu.Items.Find(name, true).Single().PerformClick();
+            IEnumerable<ToolStripItem> All(ToolStripItemCollection items) =>
+                items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripMenuItem m ? All(m.DropDownItems) : new ToolStripItem[0]));
+            var item = All(menu.Items).Single(i => i.Name == nameOrText || i.Text == nameOrText);
+            Pump(() => item.Enabled);
+            item.PerformClick();
         }
     }
 }

@@ -35,6 +35,7 @@ namespace DbSharp
             DockPanel(FormTemplates.Instance, DockStyle.Bottom);
             DockPanel(FormDBs.Instance, DockStyle.Fill);
             Application.Idle += Application_Idle;
+            Disposed += delegate { Application.Idle -= Application_Idle; };
         }
 
         public static MainForm Instance
@@ -164,6 +165,11 @@ namespace DbSharp
                 page.Controls.Remove(window);
                 tabs.TabPages.Remove(page);
                 page.Dispose();
+                if (tabs.TabCount == 0)
+                {
+                    // Mono leaves the last index selected, and an empty TabControl then fails on focus.
+                    tabs.SelectedIndex = -1;
+                }
                 UpdateCommands();
             };
             page.Controls.Add(window);
@@ -208,12 +214,6 @@ namespace DbSharp
                     return;
                 }
             }
-        }
-
-        protected override void OnFormClosed(FormClosedEventArgs e)
-        {
-            Application.Idle -= Application_Idle;
-            base.OnFormClosed(e);
         }
 
         #endregion

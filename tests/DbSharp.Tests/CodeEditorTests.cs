@@ -8,48 +8,57 @@ namespace DbSharp.Tests
         [Fact]
         public void LinePrefixesOnTheSelectedLines_OneUndoEach()
         {
-            using (EditorWindow w = new EditorWindow())
+            Ui.Run(() =>
             {
-                w.Editor.Text = "a\r\n--b\r\nc";
-                w.Press("Shift+Down", "Shift+Down");
-                w.Editor.RemoveAtLineHeadr("--");
-                Assert.Equal("a\r\nb\r\nc", w.Editor.Text);
+                using (EditorWindow w = new EditorWindow())
+                {
+                    w.Editor.Text = "a\r\n--b\r\nc";
+                    w.Press("Shift+Down", "Shift+Down");
+                    w.Editor.RemoveAtLineHeadr("--");
+                    Assert.Equal("a\r\nb\r\nc", w.Editor.Text);
 
-                w.Editor.InsertAtLineHeader("--");
-                Assert.Equal("--a\r\n--b\r\nc", w.Editor.Text);
+                    w.Editor.InsertAtLineHeader("--");
+                    Assert.Equal("--a\r\n--b\r\nc", w.Editor.Text);
 
-                w.Press("Control+z");
-                Assert.Equal("a\r\nb\r\nc", w.Editor.Text);
-            }
+                    w.Press("Control+z");
+                    Assert.Equal("a\r\nb\r\nc", w.Editor.Text);
+                }
+            });
         }
 
         [Fact]
         public void ReplaceTakesTheSelectionElseTheWholeText()
         {
-            using (EditorWindow w = new EditorWindow())
+            Ui.Run(() =>
             {
-                w.Editor.Text = "a\r\nb";
-                w.Press("Shift+End");
-                w.Editor.Replace("x");
-                Assert.Equal("x\r\nb", w.Editor.Text);
+                using (EditorWindow w = new EditorWindow())
+                {
+                    w.Editor.Text = "a\r\nb";
+                    w.Press("Shift+End");
+                    w.Editor.Replace("x");
+                    Assert.Equal("x\r\nb", w.Editor.Text);
 
-                w.Editor.Replace("y");
-                Assert.Equal("y", w.Editor.Text);
-            }
+                    w.Editor.Replace("y");
+                    Assert.Equal("y", w.Editor.Text);
+                }
+            });
         }
 
         [Fact]
         public void TypingSetsModifiedAndRaisesCodeChanged()
         {
-            using (EditorWindow w = new EditorWindow())
+            Ui.Run(() =>
             {
-                int changes = 0;
-                w.Editor.Modified = false;
-                w.Editor.CodeChanged += (sender, e) => changes++;
-                w.Type("ab");
-                Assert.True(w.Editor.Modified);
-                Assert.Equal(2, changes);
-            }
+                using (EditorWindow w = new EditorWindow())
+                {
+                    int changes = 0;
+                    w.Editor.Modified = false;
+                    w.Editor.CodeChanged += (sender, e) => changes++;
+                    w.Type("ab");
+                    Assert.True(w.Editor.Modified);
+                    Assert.Equal(2, changes);
+                }
+            });
         }
     }
 }

@@ -76,103 +76,121 @@ namespace DbSharp.Tests
         [Fact]
         public void AfterFromTablesAndViewsWithDescription_DownAndEnterPutTheChosenOne()
         {
-            using (EditorWindow w = Open(new SqlIntellisense()))
+            Ui.Run(() =>
             {
-                w.Type("select * from c");
-                Assert.Equal(new[] { "Customer", "CustView" }, List(w));
-                Assert.Equal("People who buy", Tooltip(w));
+                using (EditorWindow w = Open(new SqlIntellisense()))
+                {
+                    w.Type("select * from c");
+                    Assert.Equal(new[] { "Customer", "CustView" }, List(w));
+                    Assert.Equal("People who buy", Tooltip(w));
 
-                w.Press("Down", "Return");
-                Assert.Equal("SELECT * FROM CustView", w.Editor.Text);
-                Assert.Equal(w.Editor.Text.Length, w.Editor.Caret.Offset);
-            }
+                    w.Press("Down", "Return");
+                    Assert.Equal("SELECT * FROM CustView", w.Editor.Text);
+                    Assert.Equal(w.Editor.Text.Length, w.Editor.Caret.Offset);
+                }
+            });
         }
 
         [Fact]
         public void ColumnsOfTheTablesNamed_AfterWhere_BeforeALaterFrom_AfterAnAlias()
         {
-            using (EditorWindow w = Open(new SqlIntellisense()))
+            Ui.Run(() =>
             {
-                w.Type("select * from Customer where n");
-                Assert.Equal(new[] { "Name" }, List(w));
-                Assert.Equal("Full name", Tooltip(w));
+                using (EditorWindow w = Open(new SqlIntellisense()))
+                {
+                    w.Type("select * from Customer where n");
+                    Assert.Equal(new[] { "Name" }, List(w));
+                    Assert.Equal("Full name", Tooltip(w));
 
-                w.Editor.Text = string.Empty;
-                w.Type("select  from Orders");
-                w.Press("Escape", "Home", "Right", "Right", "Right", "Right", "Right", "Right", "Right");
-                w.Type("t");
-                Assert.Equal(new[] { "Total" }, List(w));
+                    w.Editor.Text = string.Empty;
+                    w.Type("select  from Orders");
+                    w.Press("Escape", "Home", "Right", "Right", "Right", "Right", "Right", "Right", "Right");
+                    w.Type("t");
+                    Assert.Equal(new[] { "Total" }, List(w));
 
-                w.Editor.Text = string.Empty;
-                w.Type("select * from Customer c join Orders o on o.");
-                Assert.Equal(new[] { "Id", "CustomerId", "Total" }, List(w));
-            }
+                    w.Editor.Text = string.Empty;
+                    w.Type("select * from Customer c join Orders o on o.");
+                    Assert.Equal(new[] { "Id", "CustomerId", "Total" }, List(w));
+                }
+            });
         }
 
         [Fact]
         public void KeywordsElsewhere_OnlyKeywordsWhereANameIsGiven_OnAfterJoinedTable()
         {
-            using (EditorWindow w = Open(new SqlIntellisense()))
+            Ui.Run(() =>
             {
-                w.Type("s");
-                Assert.Equal(new[] { "SELECT", "SET" }, List(w));
+                using (EditorWindow w = Open(new SqlIntellisense()))
+                {
+                    w.Type("s");
+                    Assert.Equal(new[] { "SELECT", "SET" }, List(w));
 
-                w.Type("elect Name as n");
-                Assert.Equal(new[] { "NOT", "NULL" }, List(w));
-                w.Type(" ");
-                Assert.Equal("SELECT Name AS n ", w.Editor.Text);
+                    w.Type("elect Name as n");
+                    Assert.Equal(new[] { "NOT", "NULL" }, List(w));
+                    w.Type(" ");
+                    Assert.Equal("SELECT Name AS n ", w.Editor.Text);
 
-                w.Editor.Text = string.Empty;
-                w.Type("select * from Customer c join Orders o");
-                Assert.Equal(new[] { "ON" }, List(w));
-            }
+                    w.Editor.Text = string.Empty;
+                    w.Type("select * from Customer c join Orders o");
+                    Assert.Equal(new[] { "ON" }, List(w));
+                }
+            });
         }
 
         [Fact]
         public void TabAfterStarWritesTheColumns_OneUndoRestoresTheStar()
         {
-            using (EditorWindow w = Open(new SqlIntellisense()))
+            Ui.Run(() =>
             {
-                w.Type("select * from Customer");
-                w.Press("Escape", "Home", "Right", "Right", "Right", "Right", "Right", "Right", "Right", "Right");
-                w.Press("Tab");
-                Assert.Equal("SELECT  Id,Name,City" + Environment.NewLine + "FROM Customer", w.Editor.Text);
+                using (EditorWindow w = Open(new SqlIntellisense()))
+                {
+                    w.Type("select * from Customer");
+                    w.Press("Escape", "Home", "Right", "Right", "Right", "Right", "Right", "Right", "Right", "Right");
+                    w.Press("Tab");
+                    Assert.Equal("SELECT  Id,Name,City" + Environment.NewLine + "FROM Customer", w.Editor.Text);
 
-                w.Press("Control+z");
-                Assert.Equal("SELECT * FROM Customer", w.Editor.Text);
-            }
+                    w.Press("Control+z");
+                    Assert.Equal("SELECT * FROM Customer", w.Editor.Text);
+                }
+            });
         }
 
         [Fact]
         public void TableAfterInsertIntoWritesColumnsAndValuesWithoutAutoIncrement()
         {
-            using (EditorWindow w = Open(new SqlIntellisense()))
+            Ui.Run(() =>
             {
-                w.Type("insert into cu");
-                w.Press("Return");
-                Assert.Equal("INSERT INTO Customer\n(Name,City)\nVALUES\n(Name,City)", w.Editor.Text);
-            }
+                using (EditorWindow w = Open(new SqlIntellisense()))
+                {
+                    w.Type("insert into cu");
+                    w.Press("Return");
+                    Assert.Equal("INSERT INTO Customer\n(Name,City)\nVALUES\n(Name,City)", w.Editor.Text);
+                }
+            });
         }
 
         [Fact]
         public void TSql_VariablesOfTheText_ProcedureWritesItsParameters()
         {
-            using (EditorWindow w = Open(new TSqlIntellisense()))
+            Ui.Run(() =>
             {
-                w.Editor.Text = "declare @id int, @total money\r\n";
-                w.Editor.Caret.Offset = w.Editor.Text.Length;
-                w.Type("select * from Orders where Total = @");
-                Assert.Equal(new[] { "@total", "@id" }, List(w));
-                w.Press("Down", "Return");
-                Assert.EndsWith("Total = @id", w.Editor.Text);
+                using (EditorWindow w = Open(new TSqlIntellisense()))
+                {
+                    w.Editor.Text = "declare @id int, @total money\r\n";
+                    w.Editor.Caret.Offset = w.Editor.Text.Length;
+                    w.Type("select * from Orders where Total = @");
+                    Assert.Equal(new[] { "@total", "@id" }, List(w));
+                    w.Press("Down", "Return");
+                    Assert.EndsWith("Total = @id", w.Editor.Text);
 
-                w.Editor.Text = string.Empty;
-                w.Type("exec u");
-                Assert.Equal(new[] { "Usp_AddOrder" }, List(w));
-                w.Press("Return");
-                Assert.Equal("EXEC Usp_AddOrder " + Environment.NewLine
-                    + "     @customerId = 0,\r\n     @note = '',\r\n     @newId = 0 OUTPUT\r\n", w.Editor.Text);
-            }
+                    w.Editor.Text = string.Empty;
+                    w.Type("exec u");
+                    Assert.Equal(new[] { "Usp_AddOrder" }, List(w));
+                    w.Press("Return");
+                    Assert.Equal("EXEC Usp_AddOrder " + Environment.NewLine
+                        + "     @customerId = 0,\r\n     @note = '',\r\n     @newId = 0 OUTPUT\r\n", w.Editor.Text);
+                }
+            });
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace DbSharp.Tests.Program
+namespace DbSharp.Tests
 {
     /// <summary>
     /// Drives the program's windows as a user would: pumps its messages and answers its modal dialogs.

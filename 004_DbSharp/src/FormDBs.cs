@@ -216,7 +216,9 @@ namespace DbSharp
 
             // The steps run in this order: fetch the database list, persist the registry, then
             // rebuild the server's nodes. The rebuilt nodes carry no menus, so the menus are bound
-            // again afterwards.
+            // again afterwards. A server read back from the registry file connects on its first
+            // ChangeDB, so that call comes first.
+            currentConnection.ChangeDB(currentConnection.DefaultDB);
             currentConnection.GetDatabases();
             Repository.SaveDbList(servers, Common.DbRegDir);
             dbTree1.RefreshServer(currentConnection);

@@ -74,6 +74,9 @@ namespace DbSharp.Tests.Program
                     var tree = Ui.Find<DbServerTree>(restarted, "dbTree1");
                     Ui.Pump(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count == app.Servers.Nodes.Count);
                     Assert.Equal(server.Text, tree.Nodes[0].LastNode.Text);
+                    tree.SelectedNode = tree.Nodes[0].LastNode;
+                    ClickNodeMenu(tree.SelectedNode, "refershFToolStripMenuItem");
+                    Assert.Contains(tree.SelectedNode.Nodes.Cast<TreeNode>(), n => n.Text == app.Db.Name);
                 }
             });
         }

@@ -326,6 +326,35 @@ namespace DbSharp.Tests.Program
         }
 
         [Fact]
+        public void ClosedPanelLosesItsViewCheckAndComesBackFromTheViewMenu()
+        {
+            Ui.Run(() =>
+            {
+                var item = MainForm.Instance.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&View").DropDownItems[0] as ToolStripMenuItem;
+                FormDBs.Instance.Close();
+                Assert.False(FormDBs.Instance.Visible);
+                Assert.False(item.Checked);
+                ClickMenu("&Databases");
+                Assert.True(FormDBs.Instance.Visible && item.Checked);
+            });
+        }
+
+        [Fact]
+        public void TemplatesOfTheQuerysServerOpenOnDoubleClick()
+        {
+            Ui.Run(() =>
+            {
+                app.SelectDb(app.Register());
+                ClickMenu("&New query");
+                var list = FormTemplates.Instance.Controls.OfType<ListBox>().Single();
+                list.SelectedIndex = list.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("CreateView.txt");
+                typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                Assert.Contains("CREATE VIEW", Editor(ActiveTab<FormQuery>()).Text);
+                Assert.EndsWith("CreateView.txt", ActiveTab<FormQuery>().Text);
+            });
+        }
+
+        [Fact]
         public void OptionsKeepTheSqlFolderOnOkOnly()
         {
             Ui.Run(() =>

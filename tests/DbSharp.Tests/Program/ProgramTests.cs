@@ -315,12 +315,15 @@ namespace DbSharp.Tests.Program
                 ClickMenu("&Save");
                 Assert.False(query.Modified);
                 Assert.Equal(editor.Text, File.ReadAllText(file));
+                editor.Text += "--";
+                var asked = Ui.AnswerMessageBox(DialogResult.Yes);
                 ClickMenu("&Close tab");
+                Assert.NotNull(asked());
                 Assert.True(query.IsDisposed);
 
                 FormDBs.Instance.OpenQuery(file);
                 File.Delete(file);
-                Assert.Equal(" (\r\n 'a',\r\n'b' \r\n)\r\n", Editor(ActiveTab<FormQuery>()).Text);
+                Assert.Equal(" (\r\n 'a',\r\n'b' \r\n)\r\n--", Editor(ActiveTab<FormQuery>()).Text);
                 Assert.EndsWith(Path.GetFileName(file), ActiveTab<FormQuery>().Text);
             });
         }

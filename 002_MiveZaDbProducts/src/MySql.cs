@@ -323,13 +323,13 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
         private static List<SpParameter> resolveSpParameterArray(byte[] bytes)
         {
             var spParas = System.Text.Encoding.UTF8.GetString(bytes);
-            if(string.IsNullOrEmpty(spParas))
+            if(string.IsNullOrWhiteSpace(spParas))
             {
                 return null;
             }
             var parameters = new List<SpParameter>();
             spParas = spParas.Trim().Replace("\r", "").Replace("\n", "");
-            var paras = spParas.Split(',');
+            var paras = Regex.Split(spParas, @",(?![^(]*\))");
             foreach (string para in paras)
             {
                 var items = para.Trim().Split(' ');
@@ -361,7 +361,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             {
                 return parameters;
             }
-            var paras = strparas.Split(',');
+            var paras = Regex.Split(strparas, @",(?![^(]*\))");
             foreach (string para in paras)
             {
                 var items = para.Trim().Split(' ');

@@ -17,8 +17,9 @@ namespace DbSharp.Tests.Library
             "CREATE TABLE orders(id INT AUTO_INCREMENT PRIMARY KEY, customer VARCHAR(40) NOT NULL DEFAULT 'none' COMMENT 'who ordered', total DECIMAL(10,2)) COMMENT 'the orders'",
             "INSERT INTO orders(customer, total) VALUES('ann', 10.5), ('bob', 20)",
             "CREATE VIEW order_view AS SELECT id, customer FROM orders",
-            "CREATE PROCEDURE add_order(IN c VARCHAR(40), OUT new_id INT, INOUT n INT, m INT) BEGIN INSERT INTO orders(customer) VALUES(c); SET new_id = LAST_INSERT_ID(); END",
-            "CREATE FUNCTION order_total(oid INT) RETURNS DECIMAL(10,2) RETURN (SELECT total FROM orders WHERE id = oid)",
+            "CREATE PROCEDURE add_order(IN c VARCHAR(40), OUT new_id INT, INOUT n INT, m INT, IN price DECIMAL(10,2), size ENUM('a','b')) BEGIN INSERT INTO orders(customer) VALUES(c); SET new_id = LAST_INSERT_ID(); END",
+            "CREATE PROCEDURE list_orders(\n    ) SELECT * FROM orders",
+            "CREATE FUNCTION order_total(oid INT, rate DECIMAL(10,2), kind ENUM('a','b')) RETURNS DECIMAL(10,2) RETURN (SELECT total FROM orders WHERE id = oid)",
             "CREATE FUNCTION order_count() RETURNS INT RETURN (SELECT COUNT(*) FROM orders)");
 
         public void Dispose() => Db.Dispose();
@@ -72,16 +73,18 @@ namespace DbSharp.Tests.Library
         {
             Assert.Equal("Order_view", server.GetViews().Single().Name);
 
-            var parameters = server.GetProcedures().Single().Parameters;
-            Assert.Equal(new[] { "c", "new_id", "n", "m" }, parameters.Select(p => p.Name));
-            Assert.Equal("Input,Output,InputOutput,Input", string.Join(",", parameters.Select(p => p.Direction)));
-            Assert.Equal("VARCHAR(40)", parameters[0].DataType);
+            var procedures = server.GetProcedures().OrderBy(p => p.Name).ToList();
+            Assert.Null(procedures[1].Parameters);
+            var parameters = procedures[0].Parameters;
+            Assert.Equal(new[] { "c", "new_id", "n", "m", "price", "size" }, parameters.Select(p => p.Name));
+            Assert.Equal("Input,Output,InputOutput,Input,Input,Input", string.Join(",", parameters.Select(p => p.Direction)));
+            Assert.Equal(new[] { "VARCHAR(40)", "DECIMAL(10,2)", "ENUM('a','b')" }, new[] { parameters[0], parameters[4], parameters[5] }.Select(p => p.DataType));
 
             var functions = server.GetFunctions().OrderBy(f => f.Name).ToList();
             Assert.Equal("int(11)", functions[0].ReturnType);
             Assert.Empty(functions[0].Parameters);
             Assert.StartsWith("decimal(10,2)", functions[1].ReturnType);
-            Assert.Equal("oid", functions[1].Parameters.Single().Name);
+            Assert.Equal(new[] { "oid INT", "rate DECIMAL(10,2)", "kind ENUM('a','b')" }, functions[1].Parameters.Select(p => p.Name + " " + p.DataType));
         }
 
         [Fact]

@@ -8,9 +8,10 @@ namespace MiveZa.DbObjects
     public class Column : DbObject
     {
         /// <summary>
-        /// Captures the text inside the outermost parentheses, from the first "(" to the last ")".
+        /// Captures the text inside a pair of parentheses that wraps the whole value, where the
+        /// parentheses inside are balanced.
         /// </summary>
-        private const string RegexDefValue = @"\((.+)\)";
+        private const string RegexDefValue = @"^\(((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!)))\)$";
 
         private bool auto;
 
@@ -87,9 +88,9 @@ namespace MiveZa.DbObjects
         public int Scale { get; set; }
 
         /// <summary>
-        /// Unwraps nested parentheses repeatedly, for example "((0))" becomes "(0)" and then "0".
-        /// For "(a)+(b)" it keeps "a)+(b", which matches no further, so the loop stops. A null
-        /// value throws.
+        /// Unwraps nested parentheses repeatedly, for example "((0))" becomes "(0)" and then "0",
+        /// and "(getdate())" becomes "getdate()". "(a)+(b)" is not wrapped as a whole, so it is
+        /// kept. A null value throws.
         /// </summary>
         private string formatDefaultValue(string value)
         {

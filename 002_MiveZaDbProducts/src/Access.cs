@@ -124,9 +124,9 @@ namespace MiveZa.DbProducts
 
         public override void GetDatabases()
         {
-            // Takes the file name between the last backslash and ".mdb", e.g. "C:\\data\\shop.mdb"
-            // gives "shop"; the dot matches any character, and with no match Result throws.
-            InnerDBs = new[] {Regex.Match(Server, @"\\(\w+).mdb", RegexOptions.IgnoreCase).Result("$1")};
+            // Takes the file name after the last backslash or slash and before ".mdb", e.g.
+            // "C:\\data\\my shop.mdb" gives "my shop"; with no match Result throws.
+            InnerDBs = new[] {Regex.Match(Server, @"([^\\/]+)\.mdb$", RegexOptions.IgnoreCase).Result("$1")};
         }
 
         /// <summary>
@@ -166,9 +166,8 @@ namespace MiveZa.DbProducts
             // DAO is used because the OLE DB schema is read-only; the description is a Jet table
             // property.
             dao.DBEngine dbEngine = new dao.DBEngineClass();
-            // The file is opened without the Jet password, so this only works on databases that
-            // have none.
-            dao.Database database = dbEngine.OpenDatabase(Server, null, null, null);
+            // The file is opened with the Jet password, where the database has one.
+            dao.Database database = dbEngine.OpenDatabase(Server, null, null, string.IsNullOrEmpty(Password) ? null : ";PWD=" + Password);
             for (int i = 0; i < database.TableDefs.Count; i++)
             {
                 if (database.TableDefs[i].Name == table)
@@ -206,12 +205,13 @@ namespace MiveZa.DbProducts
             var list = new List<Key>();
             using (OleDbConnection conn = DbConn)
             {
-                // The index schema lists every indexed column, not only primary-key ones, so all
-                // indexed columns come back as keys.
+                // The index schema lists every indexed column, so only the columns of the
+                // primary-key index come back as keys.
                 DataTable dt = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Indexes,
                                                         new object[] {null, null, table, null});
                 foreach (DataRow dr in dt.Rows)
                 {
+                    if (!Convert.ToBoolean(dr["PRIMARY_KEY"])) continue;
                     var c = new Key();
                     c.ColumnName = dr["COLUMN_NAME"].ToString();
                     list.Add(c);
@@ -327,20 +327,27 @@ namespace MiveZa.DbProducts
         private int GetAutoIncColumnIndex(string table)
         {
             ADODB.Recordset rs = new ADODB.RecordsetClass();
-            // The table name is appended unquoted, so names with spaces fail; rs is never closed
-            // here.
-            rs.Open("select * from " + table, connectionString, ADODB.CursorTypeEnum.adOpenStatic,
+            // The table name is put in brackets, so names with spaces or reserved words work; rs
+            // is closed on every way out, and its connection with it.
+            rs.Open("select * from [" + table.Replace("]", "]]") + "]", connectionString, ADODB.CursorTypeEnum.adOpenStatic,
                     ADODB.LockTypeEnum.adLockOptimistic, -1);
-            for (int i = 0; i < rs.Fields.Count; i++)
+            try
             {
-                // Assumes the field's third provider property is a boolean auto-increment flag;
-                // the first true one wins.
-                if ((bool)rs.Fields[i].Properties[2].Value)
+                for (int i = 0; i < rs.Fields.Count; i++)
                 {
-                    return i;
+                    // Assumes the field's third provider property is a boolean auto-increment flag;
+                    // the first true one wins.
+                    if ((bool)rs.Fields[i].Properties[2].Value)
+                    {
+                        return i;
+                    }
                 }
+                return -1;
             }
-            return -1;
+            finally
+            {
+                rs.Close();
+            }
         }
         /// <summary>
         /// 取表索引信息
@@ -376,7 +383,7 @@ namespace MiveZa.DbProducts
                 cmd.CommandType = CommandType.StoredProcedure;
                 OleDbCommandBuilder.DeriveParameters(cmd);
 
-                if (!includeReturnValue)
+                if (!includeReturnValue && cmd.Parameters.Count > 0 && cmd.Parameters[0].Direction == ParameterDirection.ReturnValue)
                 {
                     cmd.Parameters.RemoveAt(0);
                 }
@@ -384,6 +391,8 @@ namespace MiveZa.DbProducts
                 var  parms = new OleDbParameter[cmd.Parameters.Count];
 
                 cmd.Parameters.CopyTo(parms, 0);
+                // The parameters leave this command, so that another one can take them.
+                cmd.Parameters.Clear();
                 foreach (OleDbParameter parm in parms)
                 {
                     parm.Value = DBNull.Value;

@@ -28,7 +28,7 @@ namespace MiveZa.DbProducts
             {
                 string path = string.Format("{0}\\DataTypes\\{1}.xml", AppDomain.CurrentDomain.BaseDirectory, type.Name);
                 var rs = XmlSerializerHelper.LoadObjectFromXml<List<DbDataType>>(path);
-                dbDataTypes.Add(type, rs);
+                dbDataTypes[type] = rs;
             }
             return dbDataTypes[type];
         }
@@ -47,7 +47,11 @@ namespace MiveZa.DbProducts
             {
                 if (string.Compare(dbDataType.Name, columnDataType, true) == 0)
                 {
-                    return string.Format("{0}{1}{0}", dbDataType.ValueQuotMark, value);
+                    // A quote mark inside the value is doubled, and for MySql a backslash too.
+                    var text = value.ToString();
+                    if (!string.IsNullOrEmpty(dbDataType.ValueQuotMark))
+                        text = (dbType == typeof(MySql) ? text.Replace("\\", "\\\\") : text).Replace(dbDataType.ValueQuotMark, dbDataType.ValueQuotMark + dbDataType.ValueQuotMark);
+                    return string.Format("{0}{1}{0}", dbDataType.ValueQuotMark, text);
                 }
             }
             return value.ToString();

@@ -435,8 +435,15 @@ namespace MiveZa.DbProducts
                 throw new ArgumentException("invalid object type");
             }
             // The enum member name becomes the SQL keyword, e.g. a Table value gives "DROP Table
-            // Orders"; the name is inserted unquoted.
-            dbHelper.ExecuteNonQuery(string.Format("DROP {0} {1}", Enum.GetName(typeof (DbObjectType), objectType), objectName));
+            // [Orders]"; the name is quoted by the provider's command builder, in brackets where
+            // the provider has no quotes of its own.
+            DbCommandBuilder builder = dbHelper.DbProvider.CreateCommandBuilder();
+            if (string.IsNullOrEmpty(builder.QuotePrefix))
+            {
+                builder.QuotePrefix = "[";
+                builder.QuoteSuffix = "]";
+            }
+            dbHelper.ExecuteNonQuery(string.Format("DROP {0} {1}", Enum.GetName(typeof (DbObjectType), objectType), builder.QuoteIdentifier(objectName)));
         }
     }
 

@@ -80,11 +80,14 @@ namespace MiveZa.DbProducts
 ";
 
         private const string GetPkSql = @"
- SELECT a.NAME,b.Name
+ SELECT a.NAME,c.name
   FROM sysobjects  a
  JOIN sysobjects b ON a.parent_obj=b.id
+ JOIN sysindexes i ON i.id=b.id AND i.name=a.name
+ JOIN sysindexkeys k ON k.id=i.id AND k.indid=i.indid
+ JOIN syscolumns c ON c.id=k.id AND c.colid=k.colid
  WHERE a.TYPE='K' AND b.NAME='{0}'
- ORDER by a.name
+ ORDER by a.name,k.keyno
 ";
 
         /// <summary>
@@ -118,8 +121,7 @@ namespace MiveZa.DbProducts
 	left join     sysproperties g 
 	on    a.id=g.id and a.colid=g.smallid  and g.name='MS_Description'
 	left join    sysproperties f 
-	--on     d.id=f.id and f.smallid=0
-	on     d.id=f.major_id and f.minor_id=0 and f.name='MS_Description'
+	on     d.id=f.id and f.smallid=0 and f.name='MS_Description'
 	order by   d.name,a.colorder,a.colid
 ";
 
@@ -164,9 +166,9 @@ namespace MiveZa.DbProducts
         private const string AddOrUpdateTableDespSql =
             @"if(SELECT count(*) FROM ::fn_listextendedproperty 
 ('MS_Description', 'user', 'dbo', 'table', '{0}', null, default)) > 0
-	EXECUTE sp_updateextendedproperty N'MS_Description', '{1}', N'user', N'dbo', N'table', N'{0}', NULL, NULL
+	EXECUTE sp_updateextendedproperty N'MS_Description', N'{1}', N'user', N'dbo', N'table', N'{0}', NULL, NULL
 else
-	EXECUTE sp_addextendedproperty N'MS_Description', '{1}', N'user', N'dbo', N'table', N'{0}', NULL, NULL
+	EXECUTE sp_addextendedproperty N'MS_Description', N'{1}', N'user', N'dbo', N'table', N'{0}', NULL, NULL
 ";
         /// <summary>
         /// A left join keeps programs that have no parameters as a single row with a null parameter
@@ -201,6 +203,7 @@ order by  name,ORDINAL_POSITION";
         public MsSql(string server, bool windowsAuthenticate, string db)
             : base(server, windowsAuthenticate)
         {
+            supportInnerDb = true;
             Init(db);
         }
 
@@ -292,23 +295,22 @@ order by  name,ORDINAL_POSITION";
 
                 //don't use connection.changedatabase
                 //because it doesn't work when the database set at connectionstring is more than one
-                if (System.Text.RegularExpressions.Regex.IsMatch(connectionString, @"Database=\w+;?"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(connectionString, @"Database=[^;]*;?", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 {
-                    // Only the first Database=name item matches \w+. Names with characters outside
-                    // \w are not matched and are appended instead.
+                    // The whole Database=name item is replaced, up to its ';', whatever the name
+                    // holds and in any case.
                     connectionString =
                         System.Text.RegularExpressions.Regex.Replace(
                             connectionString,
-                            @"Database=\w+;?",
+                            @"Database=[^;]*;?",
                             string.Format("Database={0};", db),
                             System.Text.RegularExpressions.RegexOptions.IgnoreCase |
                             System.Text.RegularExpressions.RegexOptions.Multiline);
                 }
                 else
                 {
-                    // This assumes the existing string ends with ';'. Otherwise the new item runs
-                    // into the previous value.
-                    connectionString = connectionString + (string.Format("Database={0};", db));
+                    // A ';' is put between the existing string and the new item.
+                    connectionString = connectionString.TrimEnd(';') + (string.Format(";Database={0};", db));
                 }
             }
 
@@ -647,8 +649,8 @@ order by  name,ORDINAL_POSITION";
         /// <returns></returns>
         public override List<Key> GetPrimaryKeys(string table)
         {
-            // Type 'K' covers primary key and unique constraints on the table. Column 1 is the
-            // table name, not a column name.
+            // Type 'K' covers primary key and unique constraints on the table. Column 1 is a
+            // column of the constraint's index, one row per column.
             sql = string.Format(GetPkSql, Escape(table));
             var keys = new List<Key>();
             using (var reader = dbHelper.ExecuteReader(sql))
@@ -739,6 +741,8 @@ and a.name='{0}'";
                 var sqlParameterArray = new SqlParameter[cmd.Parameters.Count];
 
                 cmd.Parameters.CopyTo(sqlParameterArray, 0);
+                // The parameters leave this command, so that another one can take them.
+                cmd.Parameters.Clear();
                 foreach (SqlParameter p in sqlParameterArray)
                 {
                     // Values are reset to DBNull so callers start with unset parameters.
@@ -893,6 +897,7 @@ object_name(fkeyid) as child_table ,b.name as child_foreign_column
         {
             DataSet ds = null;
             rowCount = new List<int>();
+            var planned = false;
             using (var conn = new SqlConnection(connectionString))
             {
                 var serverConnection = new ServerConnection(conn);
@@ -914,6 +919,7 @@ object_name(fkeyid) as child_table ,b.name as child_foreign_column
                     }
                     // Only batches whose plan contains a SELECT node are run for a result set.
                     // Otherwise ds stays null.
+                    planned = true;
                     if (ContainsSelectCommand(dsAnalysis))
                     {
                         ds = ExecuteDataSetBySMO(queryText);
@@ -926,7 +932,9 @@ object_name(fkeyid) as child_table ,b.name as child_foreign_column
                 catch
                 {
                     // If the plan step fails, the text is run once as a non-query and null is
-                    // returned. Exceptions from that run propagate.
+                    // returned. Exceptions from that run, or from the run after the plan,
+                    // propagate, so the text is never run twice.
+                    if (planned) throw;
                     ExecuteNonQueryBySMO(queryText);
                 }
             }
@@ -1003,19 +1011,20 @@ object_name(fkeyid) as child_table ,b.name as child_foreign_column
                     columnsSb.AppendFormat("{0}", col.Nullable ? "" : "not null");
                     if (!String.IsNullOrEmpty(col.DefaultValue))
                     {
-                        columnsSb.AppendFormat("CONSTRAINT [DF_{0}_{1}]  DEFAULT ({2})",
+                        columnsSb.AppendFormat(" CONSTRAINT [DF_{0}_{1}]  DEFAULT ({2})",
                                                table.Name,
                                                col.Name,
                                                col.DefaultValue);
                     }
                 }
-                if (j > 0)
+                if (j < table.Columns.Count - 1)
                 {
                     columnsSb.Append(",\r\n");
                 }
                 j++;
                 if (!String.IsNullOrEmpty(col.Description))
                 {
+                    descriptionSb.AppendLine();
                     descriptionSb.AppendFormat(
                         @"EXEC sys.sp_addextendedproperty @name=N'MS_Description', @value=N'{2}' , @level0type=N'SCHEMA',@level0name=N'dbo', @level1type=N'TABLE',@level1name=N'{0}', @level2type=N'COLUMN',@level2name=N'{1}'",
                      Escape(table.Name), Escape(col.Name), Escape(col.Description));
@@ -1029,7 +1038,7 @@ object_name(fkeyid) as child_table ,b.name as child_foreign_column
             {
                 scriptSb.AppendLine();
                 scriptSb.AppendFormat(
-                    "EXEC sp_addextendedproperty N'MS_Description', '{1}', N'user', N'dbo', N'table', N'{0}', NULL, NULL",
+                    "EXEC sp_addextendedproperty N'MS_Description', N'{1}', N'user', N'dbo', N'table', N'{0}', NULL, NULL",
                     Escape(table.Name),
                     Escape(table.Description));
             }

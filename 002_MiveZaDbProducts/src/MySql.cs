@@ -140,14 +140,14 @@ namespace MiveZa.DbProducts
                     return;
                 }
                 this.currentDb = db;
-                if (Regex.IsMatch(this.connectionString, @"Database=\w+;?"))
+                if (Regex.IsMatch(this.connectionString, @"Database=[^;]*;?", RegexOptions.IgnoreCase))
                 {
-                    this.connectionString = Regex.Replace(this.connectionString, @"Database=\w+;?", string.Format("Database={0};", db),
+                    this.connectionString = Regex.Replace(this.connectionString, @"Database=[^;]*;?", string.Format("Database={0};", db),
                      RegexOptions.IgnoreCase | RegexOptions.Multiline);
                 }
                 else
                 {
-                    this.connectionString += string.Format("Database={0};", db);
+                    this.connectionString = this.connectionString.TrimEnd(';') + string.Format(";Database={0};", db);
                 }
             }
             this.ProviderName = "MySql.Data.MySqlClient";
@@ -332,9 +332,9 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             var paras = Regex.Split(spParas, @",(?![^(]*\))");
             foreach (string para in paras)
             {
-                var items = para.Trim().Split(' ');
+                var items = Regex.Split(para.Trim(), @"\s+");
                 // A parameter written without a direction is an IN parameter.
-                if (!Regex.IsMatch(items[0], "^(in|out|inout)$", RegexOptions.IgnoreCase)) items = ("in " + para.Trim()).Split(' ');
+                if (!Regex.IsMatch(items[0], "^(in|out|inout)$", RegexOptions.IgnoreCase)) items = Regex.Split("in " + para.Trim(), @"\s+");
                 var p = new SpParameter();
                 p.Name = items[1];
                 var direction = items[0].ToLower();
@@ -364,7 +364,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
             var paras = Regex.Split(strparas, @",(?![^(]*\))");
             foreach (string para in paras)
             {
-                var items = para.Trim().Split(' ');
+                var items = Regex.Split(para.Trim(), @"\s+");
                 var p = new SpParameter();
                 p.Name = items[0];
                 p.Direction= ParameterDirection.Input;
@@ -407,7 +407,8 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
                 cmd.CommandText = spName;
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 MySqlCommandBuilder.DeriveParameters(cmd);
-                if (!includeReturnValue)
+                // Only a function has a return value, and it comes first.
+                if (!includeReturnValue && cmd.Parameters.Count > 0 && cmd.Parameters[0].Direction == ParameterDirection.ReturnValue)
                 {
                     cmd.Parameters.RemoveAt(0);
                 }
@@ -470,7 +471,7 @@ WHERE TABLE_SCHEMA = '{0}' AND TABLE_TYPE = 'VIEW' ORDER BY  TABLE_NAME", Escape
         /// <param name="objectName">Object name.</param>
         public override string GetObjectScript(string objectName, DbObjectType objectType)
         {
-            sql = string.Format("show create {0} {1}", Enum.GetName(typeof(DbObjectType), objectType), objectName);
+            sql = string.Format("show create {0} `{1}`", Enum.GetName(typeof(DbObjectType), objectType), objectName.Replace("`", "``"));
             if (objectType == DbObjectType.Table || objectType == DbObjectType.View)
             {
                 return getTableScript();

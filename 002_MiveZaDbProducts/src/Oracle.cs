@@ -251,11 +251,11 @@ A.Table_Name='{0}' ";
         public override List<Key> GetPrimaryKeys(string table)
         {
             var list = new List<Key>();
-            // The table name is not upper-cased here, unlike GetColumns, so mixed-case input may
-            // match no rows.
+            // Only the columns of the primary key constraint count; the table name is
+            // upper-cased, as in GetColumns.
             sql = string.Format(
-                " select   COLUMN_NAME  from   user_cons_columns    where   table_name   =   '{0}'  ",
-                EscapeLiteral(table));
+                " select   c.COLUMN_NAME  from   user_cons_columns c join user_constraints k on c.constraint_name = k.constraint_name   where   k.constraint_type = 'P' and c.table_name   =   '{0}'  ",
+                EscapeLiteral(table.ToUpper()));
             using (IDataReader dr = dbHelper.ExecuteReader(sql))
             {
                 while (dr.Read())
@@ -281,16 +281,18 @@ A.Table_Name='{0}' ";
                 cmd.CommandType = CommandType.StoredProcedure;
                 OracleCommandBuilder.DeriveParameters(cmd);
 
-                if (!includeReturnValue)
+                if (!includeReturnValue && cmd.Parameters.Count > 0 && cmd.Parameters[0].Direction == ParameterDirection.ReturnValue)
                 {
-                    // DeriveParameters puts the return value first, so removing index 0 drops it;
-                    // a procedure with no parameters would throw here.
+                    // DeriveParameters puts a function's return value first, so removing index 0
+                    // drops it; a procedure has none, and keeps all its parameters.
                     cmd.Parameters.RemoveAt(0);
                 }
 
                 var parms = new OracleParameter[cmd.Parameters.Count];
 
                 cmd.Parameters.CopyTo(parms, 0);
+                // The parameters leave this command, so that another one can take them.
+                cmd.Parameters.Clear();
                 foreach (OracleParameter parm in parms)
                 {
                     // Values are reset to DBNull so callers fill in only what they need.

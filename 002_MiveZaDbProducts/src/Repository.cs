@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace MiveZa.DbProducts
@@ -41,7 +43,38 @@ namespace MiveZa.DbProducts
             using (System.IO.FileStream fileStream = fileInfo.OpenRead())
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new DatabaseBinder();
                 return (MiveZa.DbObjects.Database)binaryFormatter.Deserialize(fileStream);
+            }
+        }
+
+        /// <summary>
+        /// A database file may name only the objects model's types, enums, strings, primitives
+        /// and lists or arrays of these; any other type is refused before it is made.
+        /// </summary>
+        private sealed class DatabaseBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException("A database file may not hold " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    return type.GetGenericTypeDefinition() == typeof(List<>) && IsAllowed(type.GetGenericArguments()[0]);
+                }
+                return type.Assembly == typeof(MiveZa.DbObjects.Database).Assembly || type.IsEnum || type.IsPrimitive || type == typeof(string);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace MiveZa.DbProducts
             var hasIdentityColumn = false;
             var tableName = server.FormatDbObjectWithQuot(table.TableName);
             var sql = new StringBuilder();
-            sql.Append(string.Format("INSERT INTO {0}(", tableName));
+            sql.Append(string.Format("INSERT INTO {0}(", tableName.Replace("{", "{{").Replace("}", "}}")));
             var colIndex = 0;
             foreach (DataColumn col in table.Columns)
             {
@@ -46,7 +46,7 @@ namespace MiveZa.DbProducts
                     hasIdentityColumn = true;
                 }
 
-                sql.Append(server.FormatDbObjectWithQuot(col.ColumnName));
+                sql.Append(server.FormatDbObjectWithQuot(col.ColumnName).Replace("{", "{{").Replace("}", "}}"));
 
                 if (colIndex != table.Columns.Count - 1)
                 {
@@ -58,7 +58,7 @@ namespace MiveZa.DbProducts
 
             // The {0} placeholder is left in the template on purpose and is filled once per row at
             // the AppendFormat call below. Table and column names are therefore already embedded,
-            // and any brace in them would be read as a format item.
+            // with their braces doubled so that they are not read as format items.
             sql.Append(") \r\nVALUES({0});");
             var insertTemplate = sql.ToString();
             var insertStatement = new StringBuilder();
@@ -93,18 +93,19 @@ namespace MiveZa.DbProducts
                              || table.Columns[j].DataType == typeof(float)
                              || table.Columns[j].DataType == typeof(byte))
                     {
-                        // Numbers are written unquoted using ToString in the current culture, so a
-                        // double or decimal may come out with a comma as its decimal separator
-                        // under some locales.
-                        valueSb.Append(row[j].ToString());
+                        // Numbers are written unquoted in the invariant culture, so a double or
+                        // decimal always has a point as its decimal separator.
+                        valueSb.Append(Convert.ToString(row[j], System.Globalization.CultureInfo.InvariantCulture));
                     }
                     else
                     {
-                        // Text values are wrapped in single quotes, with each backslash doubled
-                        // and each single quote doubled, so O'Brien becomes 'O''Brien'. Every
-                        // column type not in the numeric list above, including dates and booleans,
-                        // goes through here using the current culture's ToString.
-                        valueSb.AppendFormat("'{0}'", row[j].ToString().Replace("\\", "\\\\").Replace("'", "''"));
+                        // Text values are wrapped in single quotes, with each single quote doubled
+                        // (and for MySql, where a backslash escapes, each backslash too), so
+                        // O'Brien becomes 'O''Brien'. Every column type not in the numeric list
+                        // above, including dates and booleans, goes through here using the current
+                        // culture's ToString.
+                        var text = row[j].ToString();
+                        valueSb.AppendFormat("'{0}'", (server is MySql ? text.Replace("\\", "\\\\") : text).Replace("'", "''"));
                     }
                 }
 
@@ -288,9 +289,9 @@ namespace MiveZa.DbProducts
 
         private static List<string> GetWords(Type type)
         {
-            // The existence check and the later Add are two separate calls, so two threads can
-            // both load the same file. Each server type's list is loaded once and shared
-            // afterwards.
+            // The existence check and the later store are two separate calls, so two threads can
+            // both load the same file, and the last one stored wins. Each server type's list is
+            // loaded once and shared afterwards.
             if (!keywords.ContainsKey(type))
             {
                 string filePath = string.Format(@"{0}\Keywords\{1}.txt", AppDomain.CurrentDomain.BaseDirectory, type.Name);
@@ -307,7 +308,7 @@ namespace MiveZa.DbProducts
                     }
                 }
 
-                keywords.Add(type, items);
+                keywords[type] = items;
             }
             return keywords[type];
         }

@@ -6,7 +6,7 @@ namespace MiveZa.DbProducts
         None = 0,
         Column = 1,
         ForeignKey = 2,
-        Index = 3,
-        All = 3,
+        Index = 4,
+        All = 7,
     }
 }

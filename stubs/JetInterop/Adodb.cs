@@ -1,5 +1,6 @@
 // Stand-in for the ADODB COM interop, whose Jet provider exists only on Windows.
-// Only the members Access.GetAutoIncColumnIndex calls; opening a recordset reports that Jet is missing.
+// Only the members Access.GetAutoIncColumnIndex calls; opening a recordset reports that Jet is missing, so there
+// is never an open one to close.
 using System;
 
 namespace ADODB
@@ -18,6 +19,7 @@ namespace ADODB
     {
         Fields Fields { get; }
         void Open(object source, object activeConnection, CursorTypeEnum cursorType, LockTypeEnum lockType, int options);
+        void Close();
     }
 
     public class RecordsetClass : Recordset
@@ -27,6 +29,10 @@ namespace ADODB
         public void Open(object source, object activeConnection, CursorTypeEnum cursorType, LockTypeEnum lockType, int options)
         {
             throw new PlatformNotSupportedException("The Jet OLE DB provider (ADODB) is only available on Windows.");
+        }
+
+        public void Close()
+        {
         }
     }
 

@@ -82,6 +82,7 @@ namespace DbSharp.Tests
             var server = new MiveZa.DbProducts.MySql();
             Assert.Contains("AUTO_INCREMENT", KeyWordsHelper.GetWords(server));
             Assert.Equal("'a'", server.FormatColumnValue(new Column { DataType = "varchar" }, "a"));
+            Assert.Equal(@"'O''Brien\\'", server.FormatColumnValue(new Column { DataType = "varchar" }, @"O'Brien\"));
             Assert.Equal("'2020-01-02'", server.FormatColumnValue(new Column { DataType = "date" }, "2020-01-02"));
             Assert.Equal("5", server.FormatColumnValue(new Column { DataType = "int" }, 5));
         }

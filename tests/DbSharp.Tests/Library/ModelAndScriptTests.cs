@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 using MiveZa.DbObjects;
 using MiveZa.DbProducts;
 using MiveZa.Xml;
@@ -25,7 +29,8 @@ namespace DbSharp.Tests.Library
 
             var plain = new Column { DataType = "identity", DefaultValue = "(a)+(b)" };
             Assert.False(plain.AutoIncrement);
-            Assert.Equal("a)+(b", plain.DefaultValue);
+            Assert.Equal("(a)+(b)", plain.DefaultValue);
+            Assert.Equal("dateadd(day,(1),getdate())", new Column { DefaultValue = "(dateadd(day,(1),getdate()))" }.DefaultValue);
         }
 
         [Fact]
@@ -68,6 +73,9 @@ namespace DbSharp.Tests.Library
             meta.Save(file);
             Assert.False(meta.Modified);
             Assert.Equal("Orders", XmlSerializerHelper.LoadObjectFromXml<DbMeta>(file).Tables.Single().Name);
+            using (var stream = File.Create(file))
+                new BinaryFormatter().Serialize(stream, new System.Collections.Hashtable());
+            Assert.Throws<SerializationException>(() => Repository.LoadDb(file));
             File.Delete(file);
             Assert.Null(Repository.LoadDb(file));
         }
@@ -89,6 +97,22 @@ namespace DbSharp.Tests.Library
             Assert.Equal("SET   IDENTITY_INSERT   Orders   ON", lines[0]);
             Assert.Equal("SET   IDENTITY_INSERT   Orders   OFF", lines[lines.Length - 2]);
             Assert.Throws<Exception>(() => ScriptHelper.ScriptDataAsInsertStatements(new MySql(), new DataTable()));
+
+            var prices = new DataTable("Prices");
+            prices.Columns.Add("price", typeof(decimal));
+            prices.Columns.Add("path", typeof(string));
+            prices.Rows.Add(10.5m, @"C:\dir");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("INSERT INTO Prices(price,path) \r\nVALUES(10.5, 'C:\\dir');" + Environment.NewLine, ScriptHelper.ScriptDataAsInsertStatements(new MsSql(), prices));
+                Assert.Contains(@"VALUES(10.5, 'C:\\dir')", ScriptHelper.ScriptDataAsInsertStatements(new MySql(), prices));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -112,6 +136,9 @@ namespace DbSharp.Tests.Library
             Assert.Null(DbServerFactory.CreateInstance("Npgsql", "server=x;"));
             Assert.Null(DbServerFactory.CreateInstance(Constants.OleDbProviderName, "c:\\shop.accdb", 0, false, null, null));
             Assert.Equal("shop", Utility.GetItemValueFromConnectionString("Server=x;Database = shop", "database"));
+            var access = new Access { Server = @"C:\data\my shop.mdb" };
+            access.GetDatabases();
+            Assert.Equal("my shop", access.InnerDBs.Single());
         }
 
         [Fact]

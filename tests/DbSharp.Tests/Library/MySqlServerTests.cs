@@ -19,6 +19,7 @@ namespace DbSharp.Tests.Library
             "CREATE VIEW order_view AS SELECT id, customer FROM orders",
             "CREATE PROCEDURE add_order(IN c VARCHAR(40), OUT new_id INT, INOUT n INT, m INT, IN price DECIMAL(10,2), size ENUM('a','b')) BEGIN INSERT INTO orders(customer) VALUES(c); SET new_id = LAST_INSERT_ID(); END",
             "CREATE PROCEDURE list_orders(\n    ) SELECT * FROM orders",
+            "CREATE PROCEDURE tabbed(IN\tx INT,\ty\tINT) SELECT x + y",
             "CREATE FUNCTION order_total(oid INT, rate DECIMAL(10,2), kind ENUM('a','b')) RETURNS DECIMAL(10,2) RETURN (SELECT total FROM orders WHERE id = oid)",
             "CREATE FUNCTION order_count() RETURNS INT RETURN (SELECT COUNT(*) FROM orders)");
 
@@ -47,6 +48,10 @@ namespace DbSharp.Tests.Library
             Assert.Contains("dbsharp_lib", fromString.InnerDBs);
             Assert.False(string.IsNullOrEmpty(fromString.Version));
             Assert.Contains("dbsharp_lib", server.InnerDBs);
+
+            var lowerCaseKey = DbServerFactory.CreateInstance(Constants.MySqlProviderName, TestDb.ServerConnectionString + "database=mysql");
+            lowerCaseKey.ChangeDB("dbsharp_lib");
+            Assert.Single(lowerCaseKey.GetViews());
         }
 
         [Fact]
@@ -79,6 +84,9 @@ namespace DbSharp.Tests.Library
             Assert.Equal(new[] { "c", "new_id", "n", "m", "price", "size" }, parameters.Select(p => p.Name));
             Assert.Equal("Input,Output,InputOutput,Input,Input,Input", string.Join(",", parameters.Select(p => p.Direction)));
             Assert.Equal(new[] { "VARCHAR(40)", "DECIMAL(10,2)", "ENUM('a','b')" }, new[] { parameters[0], parameters[4], parameters[5] }.Select(p => p.DataType));
+            Assert.Equal(new[] { "x INT", "y INT" }, procedures[2].Parameters.Select(p => p.Name + " " + p.DataType));
+            var derived = ((MySql)server).GetMySqlParameters("add_order", false);
+            Assert.Equal(6, derived.Length);
 
             var functions = server.GetFunctions().OrderBy(f => f.Name).ToList();
             Assert.Equal("int(11)", functions[0].ReturnType);
@@ -116,6 +124,9 @@ namespace DbSharp.Tests.Library
             Assert.Equal("it's noted", server.GetTables(TableItemOptions.None).Single(t => t.Name == "Notes").Description);
             server.DropObject("Notes", DbObjectType.Table);
             Assert.DoesNotContain(server.GetTables(TableItemOptions.None), t => t.Name == "Notes");
+            db.Run("CREATE TABLE `old notes`(id INT)");
+            server.DropObject("Old notes", DbObjectType.Table);
+            Assert.DoesNotContain(server.GetTables(TableItemOptions.None), t => t.Name == "Old notes");
             Assert.Throws<ArgumentException>(() => server.DropObject("Orders", DbObjectType.Unknown));
         }
 

@@ -62,6 +62,8 @@ namespace DbSharp
         void loadWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
 
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, Common.DbRegDir, MessageBoxButtons.OK, MessageBoxIcon.Error);
             // This runs on the UI thread after DoWork has assigned servers. The root's first level
             // holds the server nodes.
             dbTree1.Servers = servers;
@@ -198,9 +200,8 @@ namespace DbSharp
             {
                 servers[idx] = dlg.DbServer;
                 dbTree1.ModifyCurrentServer(dlg.DbServer);
-                // A copy is stored, so later ChangeDB calls on currentConnection do not touch the
-                // entry kept in servers.
-                currentConnection = dlg.DbServer.Copy();
+                // The entry kept in servers, not a copy, so refreshServer saves its refreshed databases.
+                currentConnection = dlg.DbServer;
 
                 refreshServer();
             }
@@ -341,7 +342,7 @@ namespace DbSharp
 
         private void DropObject()
         {
-            switch (dbTree1.SelectedNode.Parent.Text)
+            switch (dbTree1.SelectedNode.Parent?.Text)
             {
                 case "Tables":
                     DropObject(dbTree1.SelectedNode.Text, DbObjecType.Table);

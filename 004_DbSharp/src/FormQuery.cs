@@ -329,6 +329,8 @@ namespace DbSharp
         private void HideResultPanel()
         {
             splitContainer1.Panel2Collapsed = true;
+            for (int i = tabControl1.TabCount - 1; i >= 0; i--)
+                tabControl1.TabPages[i].Dispose();
             tabControl1.Controls.Clear();
         }
 
@@ -367,7 +369,7 @@ namespace DbSharp
                 codeEditor1.Document.UndoStack.StartUndoGroup();
                 // Trailing newlines are stripped first so the last line does not become an empty
                 // quoted item. For example, "a\r\nb\r\n" becomes " (\r\n 'a',\r\n'b' \r\n)".
-                var f = idstr.TrimEnd('\n');
+                var f = idstr.TrimEnd('\r', '\n');
                 idstr = f.TrimEnd('\r');
                 // Only CRLF separators are turned into "','" separators. Lines split by a bare LF
                 // stay inside one quoted item.

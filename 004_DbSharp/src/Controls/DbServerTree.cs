@@ -68,7 +68,7 @@ namespace DbSharp.Controls
         /// </summary>
         private readonly List<TreeNode> loadingNodes = new List<TreeNode>();
         /// <summary>
-        /// One marker PictureBox per loading node, created on first draw and reused after that.
+        /// One marker PictureBox per loading node, created on first draw and reused until its load ends.
         /// </summary>
         private readonly SynchronizedDictionary<TreeNode, PictureBox> pictureCache =
             new SynchronizedDictionary<TreeNode, PictureBox>();
@@ -518,15 +518,16 @@ namespace DbSharp.Controls
         }
 
         /// <summary>
-        /// Hides the marker if there is one, and removes one entry from loadingNodes.
+        /// Disposes the marker if there is one, and removes the node from loadingNodes.
         /// </summary>
         public void HideLoadingPicture(TreeNode node)
         {
             if(this.pictureCache.ContainsKey(node))
             {
-                this.pictureCache[node].Hide();
+                this.pictureCache[node].Dispose();
+                this.pictureCache.Remove(node);
             }
-            this.loadingNodes.Remove(node);
+            this.loadingNodes.RemoveAll(n => n == node);
         }
 
         #region private Method

@@ -194,6 +194,18 @@ namespace DbSharp.Tests.Program
         }
 
         [Fact]
+        public void DeleteOnTheRootNodeDropsNothing()
+        {
+            Ui.Run(() =>
+            {
+                app.Tree.SelectedNode = app.Servers;
+                var keyDown = typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                keyDown.Invoke(app.Tree, new object[] { new KeyEventArgs(Keys.Delete) });
+                Assert.Same(app.Servers, app.Tree.SelectedNode);
+            });
+        }
+
+        [Fact]
         public void TableMenuGivesDescriptionSchemaRecordsScriptsAndExports()
         {
             Ui.Run(() =>

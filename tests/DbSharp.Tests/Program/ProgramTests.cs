@@ -190,16 +190,8 @@ namespace DbSharp.Tests.Program
                 Assert.Contains("Warning", asked());
                 Assert.Null(table.TreeView);
                 Assert.Equal(0L, app.Db.Scalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'dbsharp_ui' AND table_name = 'scratch'"));
-            });
-        }
 
-        [Fact]
-        public void DeleteOnTheRootNodeDropsNothing()
-        {
-            Ui.Run(() =>
-            {
                 app.Tree.SelectedNode = app.Servers;
-                var keyDown = typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 keyDown.Invoke(app.Tree, new object[] { new KeyEventArgs(Keys.Delete) });
                 Assert.Same(app.Servers, app.Tree.SelectedNode);
             });

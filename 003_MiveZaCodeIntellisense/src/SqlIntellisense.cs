@@ -95,7 +95,7 @@ namespace MiveZa.CodeIntellisense
 
     /// <summary>
     /// Set when only keywords were offered in a naming position; Space then does not accept the
-    /// selection, so typing an alias is not overwritten.
+    /// selection, so typing an alias is not overwritten. Cleared before each new lookup.
     /// </summary>
     private bool uncertain;
 
@@ -345,6 +345,7 @@ namespace MiveZa.CodeIntellisense
       if (prevKeyCode == Keys.Back) return;
 
       TextArea textArea = sender as TextArea;
+      uncertain = false;
       // Only text before the caret decides the context.
       filteredItems = GetPromptItems(editor.Text.Substring(0, textArea.Caret.Offset));
 
@@ -431,12 +432,10 @@ namespace MiveZa.CodeIntellisense
 
       if (!string.IsNullOrEmpty(uncompletedText))
       {
-        // Replaces the typed prefix with the full text and moves the caret to its end; for "cu" →
-        // "customer" the column advances by 6.
+        // Replaces the typed prefix with the full text and moves the caret to its end, on its last
+        // line when the text has several.
         editor.Document.Replace(caret.Offset - uncompletedText.Length, uncompletedText.Length, text);
-        // Column arithmetic assumes the inserted text is on one line; multi-line completions leave
-        // the caret column counted across lines.
-        caret.Column += (text.Length - uncompletedText.Length);
+        caret.Position = editor.Document.OffsetToPosition(caret.Offset + text.Length - uncompletedText.Length);
       }
       else
       {
@@ -513,6 +512,7 @@ namespace MiveZa.CodeIntellisense
         lblTooltip.Top = codeBox.Top + codeBox.ItemHeight*codeBox.SelectedIndex;
         lblTooltip.Visible = true;
       }
+      else lblTooltip.Hide();
     }
 
     private void codeList_MouseDoubleClick(object sender, MouseEventArgs e)

@@ -19,7 +19,7 @@ namespace MiveZa.CodeIntellisense
     /// <summary>
     /// The "." is unescaped, so any character after "dbo" matches too.
     /// </summary>
-    const string RegexFunc = @"dbo.\w*";
+    const string RegexFunc = @"dbo.\w*$";
 
     private bool gotoProc;
 

@@ -138,6 +138,19 @@ namespace DbSharp.Tests
         }
 
         [Fact]
+        public void SpaceAcceptsTheListAgainAfterAnAlias()
+        {
+            Ui.Run(() =>
+            {
+                using (EditorWindow w = Open(new SqlIntellisense()))
+                {
+                    w.Type("select Name as n f ");
+                    Assert.Equal("SELECT Name AS n FROM ", w.Editor.Text);
+                }
+            });
+        }
+
+        [Fact]
         public void TabAfterStarWritesTheColumns_OneUndoRestoresTheStar()
         {
             Ui.Run(() =>
@@ -189,6 +202,19 @@ namespace DbSharp.Tests
                     w.Press("Return");
                     Assert.Equal("EXEC Usp_AddOrder " + Environment.NewLine
                         + "     @customerId = 0,\r\n     @note = '',\r\n     @newId = 0 OUTPUT\r\n", w.Editor.Text);
+                }
+            });
+        }
+
+        [Fact]
+        public void TSql_TablesAfterAnEarlierSchemaQualifiedName()
+        {
+            Ui.Run(() =>
+            {
+                using (EditorWindow w = Open(new TSqlIntellisense()))
+                {
+                    w.Type("select * from dbo.Orders join c");
+                    Assert.Equal(new[] { "Customer", "CustView" }, List(w));
                 }
             });
         }

@@ -129,23 +129,12 @@ namespace DbSharp.Tests
                     Assert.Equal(new[] { "NOT", "NULL" }, List(w));
                     w.Type(" ");
                     Assert.Equal("SELECT Name AS n ", w.Editor.Text);
+                    w.Type("f ");
+                    Assert.Equal("SELECT Name AS n FROM ", w.Editor.Text);
 
                     w.Editor.Text = string.Empty;
                     w.Type("select * from Customer c join Orders o");
                     Assert.Equal(new[] { "ON" }, List(w));
-                }
-            });
-        }
-
-        [Fact]
-        public void SpaceAcceptsTheListAgainAfterAnAlias()
-        {
-            Ui.Run(() =>
-            {
-                using (EditorWindow w = Open(new SqlIntellisense()))
-                {
-                    w.Type("select Name as n f ");
-                    Assert.Equal("SELECT Name AS n FROM ", w.Editor.Text);
                 }
             });
         }
@@ -202,17 +191,8 @@ namespace DbSharp.Tests
                     w.Press("Return");
                     Assert.Equal("EXEC Usp_AddOrder " + Environment.NewLine
                         + "     @customerId = 0,\r\n     @note = '',\r\n     @newId = 0 OUTPUT\r\n", w.Editor.Text);
-                }
-            });
-        }
 
-        [Fact]
-        public void TSql_TablesAfterAnEarlierSchemaQualifiedName()
-        {
-            Ui.Run(() =>
-            {
-                using (EditorWindow w = Open(new TSqlIntellisense()))
-                {
+                    w.Editor.Text = string.Empty;
                     w.Type("select * from dbo.Orders join c");
                     Assert.Equal(new[] { "Customer", "CustView" }, List(w));
                 }

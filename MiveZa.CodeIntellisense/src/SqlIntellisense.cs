@@ -298,7 +298,7 @@ namespace MiveZa.CodeIntellisense
     {
       // Key values for period, comma and equals, which may open a new prompt (columns after
       // "alias.", next item after ",").
-      if (keyValue == 190 ||keyValue == 188 || keyValue == 187)
+      if (keyValue == (int)Keys.OemPeriod ||keyValue == (int)Keys.Oemcomma || keyValue == (int)Keys.Oemplus)
       {
         return true;
       }
@@ -385,12 +385,9 @@ namespace MiveZa.CodeIntellisense
 
     protected virtual string GetLastWord(string str)
     {
-      string searchWord = str;
       Regex regEx = new Regex(LastWordReg, CommonRegexOption);
 
-      searchWord = regEx.Match(searchWord).Value;
-
-      return searchWord;
+      return regEx.Match(str).Value;
     }
 
     protected virtual void CompleteText()

@@ -78,10 +78,9 @@ namespace MiveZa.CodeIntellisense
 
     protected override string GetLastWord(string str)
     {
-      string searchWord = str;
       Regex regEx = new Regex(RegexUncompletedVariables, RegexOptions.IgnoreCase | RegexOptions.RightToLeft);
 
-      searchWord = regEx.Match(searchWord).Value;
+      string searchWord = regEx.Match(str).Value;
       // A variable being typed takes precedence, so "@" stays part of the word.
       if (! string.IsNullOrEmpty(searchWord)) return searchWord;
 

@@ -227,8 +227,7 @@ namespace MiveZa.DbProducts
         {
             // Maps OLE DB type codes from the schema table to Jet DDL names; unmapped codes give
             // "UNKNOWN".
-            string type = originalType;
-            switch (type)
+            switch (originalType)
             {
                 case "2":
                     return "SMALLINT";

@@ -27,8 +27,7 @@ namespace MiveZa.DbProducts
             if (!dbDataTypes.ContainsKey(type))
             {
                 string path = string.Format("{0}\\DataTypes\\{1}.xml", AppDomain.CurrentDomain.BaseDirectory, type.Name);
-                var rs = XmlSerializerHelper.LoadObjectFromXml<List<DbDataType>>(path);
-                dbDataTypes[type] = rs;
+                dbDataTypes[type] = XmlSerializerHelper.LoadObjectFromXml<List<DbDataType>>(path);
             }
             return dbDataTypes[type];
         }

@@ -579,11 +579,11 @@ order by  name,ORDINAL_POSITION";
                     // exists, indexing [0] throws IndexOutOfRangeException.
                     var dr = dt.Select(String.Format("name='{0}' and  PARAMETER_NAME=''", Escape(prog)))[0];
                     string dataType = dr["DATA_TYPE"].ToString();
-                    int byteLength = dr["CHARACTER_MAXIMUM_LENGTH"] != DBNull.Value ?
+                    int characterLength = dr["CHARACTER_MAXIMUM_LENGTH"] != DBNull.Value ?
                     Convert.ToInt32(dr["CHARACTER_MAXIMUM_LENGTH"]) : 0;
 
                     return FormatColumnType(dataType,
-                        byteLength,
+                        characterLength,
                          dr["NUMERIC_PRECISION"] == DBNull.Value ? 0 : Convert.ToInt32(dr["NUMERIC_PRECISION"]),
                          dr["NUMERIC_SCALE"] == DBNull.Value ? 0 : Convert.ToInt32(dr["NUMERIC_SCALE"]),
                          false);

@@ -79,7 +79,7 @@ namespace MiveZa.DbProducts
             this.connectionString = string.Format("server={0};{4}user id={1};password={2};{3}",
                 this.Server, this.UserId, this.Password,
                 !string.IsNullOrEmpty(currentDb) ? string.Format("Database={0}", currentDb) : "",
-                this.Port != 0 && this.Port != 3306 ? string.Format("port={0};", this.Port) : ""
+                this.Port != 0 && this.Port != Constants.MY_SQL_PORT ? string.Format("port={0};", this.Port) : ""
                 );
         }
         /// <summary>

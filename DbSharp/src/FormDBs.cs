@@ -16,7 +16,6 @@ using DbSharp.Dialogs;
 using DbSharp.Controls;
 using DbSharp.Properties;
 
-using DbObjecType = MiveZa.DbObjects.DbObjectType;
 using System.ComponentModel;
 using MiveZa.Extensions.Collections;
 
@@ -83,7 +82,7 @@ namespace DbSharp
             // The database node's menu is set here, not only in the recursive pass, because a
             // level-2 node gets a menu only once its children have loaded. This call runs after a
             // load finishes.
-            if (dbTree1.SelectedNode.Level == 2 && dbTree1.SelectedNode.ContextMenuStrip == null && dbTree1.SelectedNode.Nodes.Count>0)
+            if (dbTree1.SelectedNode.Level == DbServerTree.DB_NODE_LEVEL && dbTree1.SelectedNode.ContextMenuStrip == null && dbTree1.SelectedNode.Nodes.Count>0)
             {
                 dbTree1.SelectedNode.ContextMenuStrip = contextMenuDb;
             }
@@ -93,13 +92,12 @@ namespace DbSharp
         {
             foreach (TreeNode node in nodes)
             {
-                int level = node.Level;
-                switch (level)
+                switch (node.Level)
                 {
-                    case 1:
+                    case DbServerTree.DB_SERVER_NODE_LEVEL:
                         node.ContextMenuStrip = contextMenuServer;
                         break;
-                    case 2:
+                    case DbServerTree.DB_NODE_LEVEL:
                         // A database node with no loaded children gets no menu. The same test
                         // drives contextMenuDb.Enabled in dbTree1_NodeMouseClick.
                         if (node.Nodes.Count > 0)
@@ -107,10 +105,10 @@ namespace DbSharp
                             node.ContextMenuStrip = contextMenuDb;
                         }
                         break;
-                    case 3:
+                    case DbServerTree.DB_OBJECT_Folder_NODE_LEVEL:
                         node.ContextMenuStrip = contextMenuDir;
                         break;
-                    case 4:
+                    case DbServerTree.DB_OBJECT_NODE_LEVEL:
                         // Object nodes get their menu from the folder node's text. These literals
                         // must match the folder captions the tree creates, or the node gets no
                         // menu. DropObject and filterObjects compare against the same strings.
@@ -157,7 +155,7 @@ namespace DbSharp
 
             if (currentConnection == null)
                 return;
-            if (dbTree1.SelectedNode.Level == 1)
+            if (dbTree1.SelectedNode.Level == DbServerTree.DB_SERVER_NODE_LEVEL)
             {
                 refreshServer();
                 return;
@@ -232,7 +230,7 @@ namespace DbSharp
             TreeNode node = dbTree1.SelectedNode;
             // Walks up to the level-2 (database) node. If a server or root node is selected, the
             // loop does not move, and the Tag is not a Database, so currentDb becomes null.
-            while (node.Level > 2)
+            while (node.Level > DbServerTree.DB_NODE_LEVEL)
                 node = node.Parent;
             currentDb = node.Tag as Database;
 
@@ -242,7 +240,7 @@ namespace DbSharp
         {
             getDb();
             TreeNode node = dbTree1.SelectedNode;
-            while(node.Level>1)
+            while(node.Level>DbServerTree.DB_SERVER_NODE_LEVEL)
             node = node.Parent;
             DbServer server = node.Tag as DbServer;
             if (server == null)
@@ -267,7 +265,7 @@ namespace DbSharp
             // Lazy loading applies only to server, database and folder levels, and only when the
             // node is still empty and no load is running for it. The refresh handlers clear Nodes
             // first to force a reload.
-            if ((node.Level >=1 && node.Level < 4) && node.Nodes.Count == 0 && !dbTree1.IsOnLoading(node))
+            if ((node.Level >=DbServerTree.DB_SERVER_NODE_LEVEL && node.Level < DbServerTree.DB_OBJECT_NODE_LEVEL) && node.Nodes.Count == 0 && !dbTree1.IsOnLoading(node))
             {
                 // The filter is read for the selected node. After a refresh that node is the one
                 // being loaded.
@@ -286,7 +284,7 @@ namespace DbSharp
         {
             switch (node.Level)
             {
-                case 4:
+                case DbServerTree.DB_OBJECT_NODE_LEVEL:
                     if (node.Parent.Text == "Tables")
                     {
                         menuSP.Enabled = currentConnection.SupportSP;
@@ -301,7 +299,7 @@ namespace DbSharp
                         menuOpenView.Visible = dbTree1.IsViewNode(node);
                     }
                     break;
-                case 3:
+                case DbServerTree.DB_OBJECT_Folder_NODE_LEVEL:
                     menuNewObjInDir.Text = string.Format(Common.GetLocalText("newObject"),
                         Common.GetLocalText(node.Text.Substring(0, node.Text.Length - 1).ToLower())) + "(&N)";
                     // The filter is looked up by node instance, so a folder that has a stored
@@ -310,7 +308,7 @@ namespace DbSharp
                     break;
             }
             // Filtering is offered only on a folder that already has children to filter.
-            btnFilter.Enabled = node.Level == 3 && node.Nodes.Count > 0;
+            btnFilter.Enabled = node.Level == DbServerTree.DB_OBJECT_Folder_NODE_LEVEL && node.Nodes.Count > 0;
         }
 
         private void dbTree1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
@@ -321,7 +319,7 @@ namespace DbSharp
                 // selecting here also fires AfterSelect, which updates currentConnection and
                 // currentDb.
                 dbTree1.SelectedNode = e.Node;
-                if(e.Node.Level == 2)
+                if(e.Node.Level == DbServerTree.DB_NODE_LEVEL)
                     contextMenuDb.Enabled = e.Node.Nodes.Count > 0;
             }
         }
@@ -345,16 +343,16 @@ namespace DbSharp
             switch (dbTree1.SelectedNode.Parent?.Text)
             {
                 case "Tables":
-                    DropObject(dbTree1.SelectedNode.Text, DbObjecType.Table);
+                    DropObject(dbTree1.SelectedNode.Text, DbObjectType.Table);
                     break;
                 case "Views":
-                    DropObject(dbTree1.SelectedNode.Text, DbObjecType.View);
+                    DropObject(dbTree1.SelectedNode.Text, DbObjectType.View);
                     break;
                 case "Procedures":
-                    DropObject(dbTree1.SelectedNode.Text, DbObjecType.Procedure);
+                    DropObject(dbTree1.SelectedNode.Text, DbObjectType.Procedure);
                     break;
                 case "Functions":
-                    DropObject(dbTree1.SelectedNode.Text, DbObjecType.Function);
+                    DropObject(dbTree1.SelectedNode.Text, DbObjectType.Function);
                     break;
             }
         }
@@ -362,17 +360,17 @@ namespace DbSharp
         private void dbTree1_ItemDrag(object sender, ItemDragEventArgs e)
         {
             TreeNode node = e.Item as TreeNode;
-            string nd = node.Text;
+            string dragText = node.Text;
             if (dbTree1.IsTableNode(node))
             {
                 Table t = node.Tag as Table;
                 // A dragged table becomes a ready query. For a table "Users" with columns Id and
                 // Name, the text is "SELECT Id, Name \nFROM Users", assuming GetColumnString joins
                 // the names that way. Any other node drags its plain text.
-                nd = string.Format("SELECT {0} \nFROM {1}", t.GetColumnString(), nd);
+                dragText = string.Format("SELECT {0} \nFROM {1}", t.GetColumnString(), dragText);
             }
 
-            dbTree1.DoDragDrop(nd, DragDropEffects.Copy); 
+            dbTree1.DoDragDrop(dragText, DragDropEffects.Copy); 
         }
 
         private void menuQuery_Click(object sender, EventArgs e)
@@ -395,24 +393,24 @@ namespace DbSharp
         {
             // Passing null for the author makes the table template carry no author. Only procedure
             // and function templates get AppSettings.Author.
-            string statement = ScriptHelper.GenerateNewObjectStatement(currentConnection, DbObjecType.Table, null);
+            string statement = ScriptHelper.GenerateNewObjectStatement(currentConnection, DbObjectType.Table, null);
             NewQuery(statement);
         }
 
         private void menuNewObjInDir_Click(object sender, EventArgs e)
         {
-            DbObjecType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode);
+            DbObjectType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode);
             string statement = ScriptHelper.GenerateNewObjectStatement(currentConnection, type,
-                type == DbObjecType.Procedure || type == DbObjecType.Function ? AppSettings.Author : null);
+                type == DbObjectType.Procedure || type == DbObjectType.Function ? AppSettings.Author : null);
             NewQuery(statement);
         }
 
         private void menuNewScript_Click(object sender, EventArgs e)
         {
             // The selected node is an object, so its type comes from the parent folder.
-            DbObjecType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
+            DbObjectType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
             string statement = ScriptHelper.GenerateNewObjectStatement(currentConnection, type,
-                type == DbObjecType.Procedure || type == DbObjecType.Function ? AppSettings.Author : null);
+                type == DbObjectType.Procedure || type == DbObjectType.Function ? AppSettings.Author : null);
             NewQuery(statement);
         }
 
@@ -587,16 +585,16 @@ namespace DbSharp
 
         private void menuScript_Click(object sender, EventArgs e)
         {
-            DbObjecType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
+            DbObjectType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
             string statement = ScriptHelper.GetObjectCreateScript(currentConnection, dbTree1.SelectedNode.Text,type);
             NewQuery(statement);
         }
 
-        private void DropObject(string name, DbObjecType type)
+        private void DropObject(string name, DbObjectType type)
         {
             // The enum member name, lower-cased, is the localization key for the object kind.
             // DbObjectType.Table becomes "table". Button2 makes "No" the default answer.
-            if (MessageBox.Show(String.Format(Common.GetLocalText("delConfirm"), Common.GetLocalText(Enum.GetName(typeof(DbObjecType), type).ToLower()), name),
+            if (MessageBox.Show(String.Format(Common.GetLocalText("delConfirm"), Common.GetLocalText(Enum.GetName(typeof(DbObjectType), type).ToLower()), name),
                 Common.GetLocalText("warning"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2)
                 == DialogResult.Yes)
             {
@@ -609,7 +607,7 @@ namespace DbSharp
 
         private void menuModifySp_Click(object sender, EventArgs e)
         {
-            DbObjecType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
+            DbObjectType type = dbTree1.GetDbObjectTypeOfNode(dbTree1.SelectedNode.Parent);
             string statement = ScriptHelper.GetObjectAlterScript(currentConnection, dbTree1.SelectedNode.Text, type);
             NewQuery(statement);
         }

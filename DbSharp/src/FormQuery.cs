@@ -369,8 +369,7 @@ namespace DbSharp
                 codeEditor1.Document.UndoStack.StartUndoGroup();
                 // Trailing newlines are stripped first so the last line does not become an empty
                 // quoted item. For example, "a\r\nb\r\n" becomes " (\r\n 'a',\r\n'b' \r\n)".
-                var f = idstr.TrimEnd('\r', '\n');
-                idstr = f.TrimEnd('\r');
+                idstr = idstr.TrimEnd('\r', '\n');
                 // Only CRLF separators are turned into "','" separators. Lines split by a bare LF
                 // stay inside one quoted item.
                 idstr = idstr.Replace("\r\n", "',\r\n'");

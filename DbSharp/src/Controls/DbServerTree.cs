@@ -9,7 +9,6 @@ namespace DbSharp.Controls
     using MiveZa.DbObjects;
     using MiveZa.DbProducts;
     using MiveZa.Extensions.Collections;
-    using Common = Common;
 
     /// <summary>
     /// Tree of saved servers: one root list node, then server, database, object folder, object and
@@ -243,7 +242,7 @@ namespace DbSharp.Controls
         /// </summary>
         public void RefreshServer(DbServer server)
         {
-            if(SelectedNode.Level == 1)
+            if(SelectedNode.Level == DB_SERVER_NODE_LEVEL)
             {
                 int index = SelectedNode.Index;
                 SelectedNode.Remove();

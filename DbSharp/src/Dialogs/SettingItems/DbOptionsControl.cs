@@ -39,7 +39,7 @@ namespace DbSharp.Dialogs.SettingItems
         {
             // Opens the browser at the current folder only when it exists.
             if (!string.IsNullOrEmpty(txtPath.Text.Trim()) && System.IO.Directory.Exists(txtPath.Text.Trim()))
-                folderBrowserDialog1.SelectedPath = txtPath.Text.Trim(); ;
+                folderBrowserDialog1.SelectedPath = txtPath.Text.Trim();
             if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
                 txtPath.Text = folderBrowserDialog1.SelectedPath;
         }
